@@ -1,0 +1,74 @@
+using System;
+using System.Runtime;
+using System.Drawing;
+
+namespace MireVo
+{
+    /// <summary>
+    /// Handle to one item of a dynamic layer by index. It stores no shape data itself, so every
+    /// property reads or writes through the layer.
+    /// </summary>
+    public class MapShape
+    {
+    private DynamicLayer m_dynLayer;
+    private int m_nItem;
+
+    public Symbol Symbol
+        {
+            set
+            {
+                // Symbol and Font can only be set through this class, not read.
+                m_dynLayer.set_SymbolID(m_nItem, value);
+            }
+        }
+    public Shape Shape
+        {
+	    get
+            {
+                return m_dynLayer.get_ShapeID(m_nItem);
+            }
+            set
+            {
+                m_dynLayer.set_ShapeID(m_nItem, value);
+            }
+        }
+    public Font Font
+        {
+            set
+            {
+                m_dynLayer.set_FontID(m_nItem, value);
+            }
+        }
+    public String Label
+        {
+	    get
+            {
+                // The label is read through the layer's indexer with this item's index.
+                return m_dynLayer[m_nItem];
+            }
+        }
+    public string Tag
+        {
+    	    get
+            {
+                // The cast throws InvalidCastException if the stored tag is not a string; a null
+                // tag comes back as null.
+                return (string)m_dynLayer.get_TagID(m_nItem);
+            }
+            set
+            {
+                m_dynLayer.set_TagID(m_nItem, value);
+            }
+        }
+
+    internal MapShape(DynamicLayer dynLayer, int nItem)
+        {
+            m_dynLayer = dynLayer;
+            m_nItem = nItem;
+        }
+    internal int GetIndex()
+        {
+            return m_nItem;
+        }
+    }
+}

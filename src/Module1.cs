@@ -1,0 +1,177 @@
+using System;
+using System.Runtime.InteropServices;
+
+internal partial class Module1
+{
+	[System.Runtime.InteropServices.DllImportAttribute("", EntryPoint="", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+	[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+	[System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+	public static unsafe extern void delete(void* block);
+
+	[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+	[System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+	public static unsafe extern void* _CreateInterface(char* progId, _GUID* iid);
+
+	[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+	[System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+	public static extern int _IsDllLoaded();
+
+	[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
+	[System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+	public static unsafe extern double _LatLongToDouble(sbyte* value);
+
+	[System.Runtime.InteropServices.DllImportAttribute("oleaut32.dll", EntryPoint="VariantClear", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+	[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+	[System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+	public static unsafe extern int VariantClear(tagVARIANT* variant);
+
+	[System.Runtime.InteropServices.DllImportAttribute("oleaut32.dll", EntryPoint="SysFreeString", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+	[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
+	[System.Security.SuppressUnmanagedCodeSecurityAttribute()]
+	public static unsafe extern void SysFreeString(char* bstr);
+
+	/// <summary>
+	/// Does nothing for a null adapter. Otherwise fa runs on the adapter before its memory is
+	/// released, so the pointer must not be used after this call.
+	/// </summary>
+	internal static unsafe void DeleteDataTableAdapter(DataTableAdapter* adapter)
+	{
+		if (adapter != null)
+		{
+			fa(adapter);
+			delete((void*)adapter);
+		}
+	}
+
+	/// <summary>
+	/// Returns the native object behind a Point, Rectangle, Points or Shape. Any other type, and
+	/// null, gives null. Polygon and Polyline derive from Shape, so they take the Shape branch.
+	/// </summary>
+	internal static unsafe IDispatch* GetIDispatch(object mobj)
+	{
+		IDispatch* dispatch = null;
+		if (mobj is MireVo.Point)
+		{
+			dispatch = (IDispatch*)(mobj as MireVo.Point).m_pIntObj;
+		}
+		else if (mobj is MireVo.Rectangle)
+		{
+			dispatch = (IDispatch*)(mobj as MireVo.Rectangle).m_pIntObj;
+		}
+		else if (mobj is MireVo.Points)
+		{
+			dispatch = (IDispatch*)(mobj as MireVo.Points).m_pIntObj;
+		}
+		else if (mobj is MireVo.Shape)
+		{
+			dispatch = (IDispatch*)(mobj as MireVo.Shape).m_pIntObj;
+		}
+		return dispatch;
+	}
+
+	[System.Diagnostics.DebuggerStepThroughAttribute()]
+	internal static unsafe void FreeDataTable(ac* handle)
+	{
+		IntPtr ptr = new IntPtr(*(long*)handle);
+		GCHandle gcHandle = (GCHandle)ptr;
+		gcHandle.Free();
+		*(long*)handle = 0L;
+	}
+
+	/// <summary>
+	/// Reads the same slot that FreeDataTable clears. After it has been zeroed, the cast from a
+	/// zero IntPtr to GCHandle throws.
+	/// </summary>
+	internal static unsafe System.Data.DataTable GetDataTable(ac* handle)
+	{
+		IntPtr ptr = new IntPtr(*(long*)handle);
+		GCHandle gcHandle = (GCHandle)ptr;
+		return (System.Data.DataTable)gcHandle.Target;
+	}
+
+	internal static unsafe double LatLongToDouble(sbyte* pszValue)
+	{
+		return _LatLongToDouble(pszValue);
+	}
+
+	/// <summary>
+	/// This takes ownership of the BSTR. It is freed in the finally block even if conversion
+	/// throws, so callers must not free it again. A null BSTR gives an empty string, not null.
+	/// </summary>
+	internal static unsafe string ConvertToStringAndFree(char* bstr)
+	{
+		string result = null;
+		try
+		{
+			if (bstr == null)
+			{
+				result = "";
+			}
+			else
+			{
+				IntPtr ptr = new IntPtr((void*)bstr);
+				result = Marshal.PtrToStringBSTR(ptr);
+			}
+		}
+		finally
+		{
+			SysFreeString(bstr);
+		}
+		return result;
+	}
+
+	internal static unsafe char* ToBSTR(IntPtr bstr)
+	{
+		return (char*)bstr.ToPointer();
+	}
+
+	internal static IntPtr ConvertToBSTR(string value)
+	{
+		return Marshal.StringToBSTR(value);
+	}
+
+	/// <summary>
+	/// A zero pointer is skipped, so callers may pass a BSTR that was never allocated.
+	/// </summary>
+	internal static void FreeBSTR(IntPtr bstr)
+	{
+		if (bstr != IntPtr.Zero)
+		{
+			Marshal.FreeBSTR(bstr);
+		}
+	}
+
+	/// <summary>
+	/// The variant is cleared whether or not conversion succeeds, so callers must not clear it
+	/// again.
+	/// </summary>
+	internal static unsafe object ConvertToObjectAndFree(tagVARIANT* var)
+	{
+		object result = null;
+		try
+		{
+			IntPtr ptr = new IntPtr((void*)var);
+			result = Marshal.GetObjectForNativeVariant(ptr);
+		}
+		finally
+		{
+			VariantClear(var);
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Writes over var without clearing its old contents first. Callers release the result with
+	/// FreeVARIANT.
+	/// </summary>
+	internal static unsafe void ConvertToVARIANT(object mobj, tagVARIANT* var)
+	{
+		IntPtr ptr = new IntPtr((void*)var);
+		Marshal.GetNativeVariantForObject(mobj, ptr);
+	}
+
+	internal static unsafe void FreeVARIANT(tagVARIANT* var)
+	{
+		VariantClear(var);
+	}
+}
