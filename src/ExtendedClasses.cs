@@ -102,7 +102,7 @@ namespace MireVo
         {
             // The component argument is ignored, and the value is read from column m_nIndex of
             // whatever row the recordset is on now.
-            return m_rs.get_FieldValue(m_nIndex);			
+            return m_rs.FieldValue(m_nIndex);			
         }
 
 
@@ -121,6 +121,10 @@ namespace MireVo
         ICustomTypeDescriptor 
     {
         bool m_bReset;
+
+        internal RecordsetEnumerator(Recordset rs) : base(rs)
+        {
+        }
         /*
                 * IEnumerator methods:
                 */
@@ -187,8 +191,8 @@ namespace MireVo
             int i, fields = m_rs.FieldCount;
             PropertyDescriptor[] pds = new PropertyDescriptor[fields];
             for (i=0; i < fields; i++) 
-                pds[i] = new RecordsetColumn(m_rs.get_FieldName(i),
-                    i, m_rs[i],m_rs);
+                pds[i] = new RecordsetColumn(m_rs.FieldName(i),
+                    i, m_rs.FieldType(i),m_rs);
             return new PropertyDescriptorCollection(pds);
         }
         public virtual AttributeCollection GetAttributes() 

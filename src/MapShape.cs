@@ -15,9 +15,12 @@ namespace MireVo
 
     public Symbol Symbol
         {
+            get
+            {
+                return m_dynLayer.get_SymbolID(m_nItem);
+            }
             set
             {
-                // Symbol and Font can only be set through this class, not read.
                 m_dynLayer.set_SymbolID(m_nItem, value);
             }
         }
@@ -34,6 +37,10 @@ namespace MireVo
         }
     public Font Font
         {
+            get
+            {
+                return m_dynLayer.get_FontID(m_nItem);
+            }
             set
             {
                 m_dynLayer.set_FontID(m_nItem, value);
@@ -45,6 +52,10 @@ namespace MireVo
             {
                 // The label is read through the layer's indexer with this item's index.
                 return m_dynLayer[m_nItem];
+            }
+            set
+            {
+                m_dynLayer[m_nItem] = value;
             }
         }
     public string Tag

@@ -8,8 +8,24 @@ namespace MireVo
 	/// <remarks>The @Map control can load the layer or you can open it with the @MapShapes class</remarks>
 	unsafe public class MapShapes : DynamicLayer 
 	{
+		/// <summary>
+		/// Opacity and Visible live only in these managed fields and are saved after the base layer
+		/// data.
+		/// </summary>
+		private double m_opacity;
+		private bool m_visible;
+		Map m_map;
+
 		internal MapShapes() : base()
 		{
+		}
+
+		/// <summary>The shapes of a map: drawn over its layers, identified through its view.</summary>
+		internal MapShapes(Map map) : base()
+		{
+			m_map = map;
+			m_opacity = 1.0;
+			m_visible = true;
 		}
 
 		/// <summary>The opacity of the layer</summary>
@@ -44,6 +60,22 @@ namespace MireVo
 				return new MapShape(this, GetID(index));
 
 			return null;
+		}
+
+		/// <summary>
+		/// The index of the first shape within that many pixels of the point, through the map's
+		/// view; -1 when none is.
+		/// </summary>
+		public int IdentifyIndex(Point point, int distance)
+		{
+			double tolerance = m_map.ToMapDistance(distance);
+			NetTopologySuite.Geometries.Geometry target = Shape.Factory.CreatePoint(new NetTopologySuite.Geometries.Coordinate(point.X, point.Y));
+			for (int i = 0; i < m_items.Count; i++)
+			{
+				if (m_items[i].Shape.ToGeometry().Distance(target) <= tolerance)
+					return i;
+			}
+			return -1;
 		}
 
 		/// <summary>

@@ -3,10 +3,10 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-	[System.Runtime.InteropServices.DllImportAttribute("", EntryPoint="", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
-	[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
-	[System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-	public static unsafe extern void delete(void* block);
+	public static unsafe void delete(void* block)
+	{
+		Marshal.FreeHGlobal(new IntPtr(block));
+	}
 
 	[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
 	[System.Security.SuppressUnmanagedCodeSecurityAttribute()]
@@ -67,6 +67,17 @@ internal partial class Module1
 			dispatch = (IDispatch*)(mobj as MireVo.Shape).m_pIntObj;
 		}
 		return dispatch;
+	}
+
+	/// <summary>
+	/// Releases what the adapter holds: the handle of its DataTable, when it has one.
+	/// </summary>
+	internal static unsafe void fa(DataTableAdapter* adapter)
+	{
+		if (adapter->table.handle != 0L)
+		{
+			FreeDataTable(&adapter->table);
+		}
 	}
 
 	[System.Diagnostics.DebuggerStepThroughAttribute()]

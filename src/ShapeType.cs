@@ -8,6 +8,7 @@ namespace MireVo
 		Polygon = 2,
 		MultiPoint = 3,
 		Line = 1,
-		Point = 0		
+		Point = 0,
+		Box = 4
 	}
 }

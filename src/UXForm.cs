@@ -183,58 +183,6 @@ namespace MireVo
 		}
 	}
 
-	public partial class Polygon : MireVo.Shape
-	{
-		public Polygon(MireVo.Points part)
-		{
-			// ShapeType is set before Add, so the part is added to a shape that is already a
-			// polygon.
-			ShapeType = MireVo.ShapeType.Polygon;
-			Add(part);
-		}
-
-		public Polygon()
-		{
-			ShapeType = MireVo.ShapeType.Polygon;
-		}
-
-		/// <summary>
-		/// For a polygon, the perimeter is the Length of its outline.
-		/// </summary>
-		public double Perimeter
-		{
-			get
-			{
-				return Length;
-			}
-		}
-	}
-
-	public partial class Polyline : MireVo.Shape
-	{
-		public Polyline(MireVo.Point point1, MireVo.Point point2)
-		{
-			ShapeType = MireVo.ShapeType.Line;
-			// The point list is created with the Line type to match the polyline it joins. With
-			// two points it forms a single segment.
-			MireVo.Points points = new MireVo.Points(MireVo.ShapeType.Line);
-			points.Add(point1);
-			points.Add(point2);
-			Add(points);
-		}
-
-		public Polyline(MireVo.Points part)
-		{
-			ShapeType = MireVo.ShapeType.Line;
-			Add(part);
-		}
-
-		public Polyline()
-		{
-			ShapeType = MireVo.ShapeType.Line;
-		}
-	}
-
 	public partial class Statistics
 	{
 		internal unsafe IStatistics* m_pIntObj;

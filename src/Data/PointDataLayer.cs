@@ -108,7 +108,7 @@ namespace MireVo.Data
             if (ext != null)
                 strFilter = this.GetSpatialFilterCode(ext);
 
-            string query = SpatialDatabaseLayer.BuildSelectStmt(string.Empty, strFilter, whereExpr);
+            string query = this.BuildSelectStmt(string.Empty, strFilter, whereExpr);
 
             return ExecuteQuery(query);
         }

@@ -69,6 +69,17 @@ namespace MireVo.Data
 		}
 
 		/// <summary>
+		/// Reads the columns of the table: the other columns of the SELECT make the header.
+		/// </summary>
+		internal override void Init()
+		{
+			if (m_isInited)
+				return;
+
+			throw new NotImplementedException();
+		}
+
+		/// <summary>
 		/// The column is aliased WKBDATA, the same alias the other layers use.
 		/// </summary>
 		internal override string GetSpatialFieldCode()

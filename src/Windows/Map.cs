@@ -118,7 +118,7 @@ namespace    MireVo.Windows
         [
         Description("Occurs when the Map starts to draw itself.")
         ]
-        public event MireVo.MapDrawEventHandler BeforeMapDraw;
+        public event MireVo.Windows.MapDrawEventHandler BeforeMapDraw;
 
         /// <include file='Doc/Map.xml' path='doc/event[@name="PanToolClick"]'/>
         [
@@ -130,7 +130,7 @@ namespace    MireVo.Windows
         [
         Description("Occurs when the Map ends to draw itself.")
         ]
-        public event MireVo.MapDrawEventHandler AfterMapDraw;
+        public event MireVo.Windows.MapDrawEventHandler AfterMapDraw;
 
         /// <include file='Doc/Map.xml' path='doc/event[@name="RefreshAnimationLayer"]'/>
         [
@@ -686,7 +686,7 @@ namespace    MireVo.Windows
         /// <include file='Doc/Map.xml' path='doc/ShowProperty[@name="SmoothingMode"]/*' />
         [
         Category("Appearance"),
-        DefaultValue(SmoothingMode.Default),
+        DefaultValue(SmoothingMode.None),
         Description("The line rendering quality.")
         ]
         public MireVo.SmoothingMode SmoothingMode
@@ -714,7 +714,7 @@ namespace    MireVo.Windows
         /// </summary>
         [
         Category("Appearance"),
-        DefaultValue(FontQuality.Standard),
+        DefaultValue(FontQuality.Default),
         Description("The font rendering quality.")
         ]
         public MireVo.FontQuality FontQuality
@@ -1426,6 +1426,14 @@ namespace    MireVo.Windows
         protected override void OnResize(System.EventArgs e)
         {
             base.OnResize(e);
+            // The engine map takes the new size at once; the repaint waits for the timer, so a
+            // drag of the window's edge redraws once it rests.
+            DelayLoad();
+            m_map.Width = ClientSize.Width;
+            m_map.Height = ClientSize.Height;
+            m_invalidateMapBuffer = true;
+            m_repaintTimer.Stop();
+            m_repaintTimer.Start();
         }
 
         /// <summary>
@@ -1488,7 +1496,7 @@ namespace    MireVo.Windows
         /// </param>
         protected override void OnMouseUp(System.Windows.Forms.MouseEventArgs e) 
         {
-            // StopTool ends only the simple drag tools. The Polyline, Distance and SimplePolygon
+            // StopTool ends only the simple drag tools. The Polyline, Distance and Polygon
             // tools stay in the dragging state after mouse-up and are finished by a double click.
             if(IsDragging)
             {
@@ -1909,7 +1917,7 @@ namespace    MireVo.Windows
             switch (this.MapTool)
             {
                 case MapTool.ZoomIn:
-                case MapTool.ZoomRect:
+                case MapTool.Rectangle:
                     StartRect(x, y);
                     break;
                 case MapTool.ZoomOut:
@@ -1928,8 +1936,6 @@ namespace    MireVo.Windows
                 case MapTool.Polyline:
                     StartPolyline(x, y);
                     break;
-                case MapTool.Polygon:
-                    break;
                 case MapTool.Point:
                     StartPoint(x, y);
                     break;
@@ -1939,7 +1945,7 @@ namespace    MireVo.Windows
                 case MapTool.Circle:
                     StartCircle(x, y);
                     break;
-                case MapTool.SimplePolygon:
+                case MapTool.Polygon:
                     StartPolygon(x, y);
                     break;
             }
@@ -1950,7 +1956,7 @@ namespace    MireVo.Windows
             switch (this.MapTool)
             {
                 case MapTool.ZoomIn:
-                case MapTool.ZoomRect:                    
+                case MapTool.Rectangle:                    
                     DragRect(x, y);
                     break;
                 case MapTool.ZoomOut:
@@ -1965,8 +1971,6 @@ namespace    MireVo.Windows
                 case MapTool.Distance:
                     DragDistance(x, y);
                     break;
-                case MapTool.Polygon:
-                    break;
                 case MapTool.Point:
                     break;
                 case MapTool.Line:
@@ -1978,7 +1982,7 @@ namespace    MireVo.Windows
                 case MapTool.Circle:
                     DragCircle(x, y);
                     break;
-                case MapTool.SimplePolygon:
+                case MapTool.Polygon:
                     DragPolygon(x, y);
                     break;
             }
@@ -2011,7 +2015,7 @@ namespace    MireVo.Windows
                     break;
                 case MapTool.Polyline:
                     break;
-                case MapTool.ZoomRect:
+                case MapTool.Rectangle:
                     StopRect();
                     break;
                 case MapTool.Circle:
@@ -2057,7 +2061,7 @@ namespace    MireVo.Windows
                     break;
                 case MapTool.Line:
                     break;
-                case MapTool.ZoomRect:
+                case MapTool.Rectangle:
                     break;
                 case MapTool.Circle:
                     break; 
@@ -2109,20 +2113,18 @@ namespace    MireVo.Windows
                         case MapTool.Polyline: 
                             newShape = m_mapBuffer.MapShapes.Add(GetPolylineShape(true));
                             break;
-                        case MapTool.Polygon: 
-                            break;
                         case MapTool.Point: 
                             break;
                         case MapTool.Line: 
                             newShape = m_mapBuffer.MapShapes.Add(GetLineShape());
                             break;
-                        case MapTool.ZoomRect: 
+                        case MapTool.Rectangle: 
                             newShape = m_mapBuffer.MapShapes.Add(GetRectShape());
                             break;
                         case MapTool.Circle:
                             newShape = m_mapBuffer.MapShapes.Add(GetCircleShape(null));
                             break;
-                        case MapTool.SimplePolygon:
+                        case MapTool.Polygon:
                             newShape = m_mapBuffer.MapShapes.Add(GetPolygonShape(true));
                             break;
                     }
