@@ -174,29 +174,5 @@ namespace MireVo
             }
         }
 
-        internal static Layer FromWms(WmsLayer wmsLayer)
-        {
-            throw new NotImplementedException();
-        }
-
-        internal static Layer FromDatabase(SpatialDatabaseLayer dbLayer, Map map)
-        {
-            throw new NotImplementedException();
-        }
-
-        public Recordset SearchShape(object shape, SearchMethod searchMethod, string expr)
-        {
-            throw new NotImplementedException();
-        }
-
-        public Recordset SearchByDistance(Point center, double distance, SearchMethod searchMethod, string expr, bool sort)
-        {
-            throw new NotImplementedException();
-        }
-
-        public Recordset SearchBuffer(object shape, double distance, SearchMethod searchMethod, string expr)
-        {
-            throw new NotImplementedException();
-        }
     }
 }

@@ -9,5 +9,11 @@ namespace MireVo
             get { throw new NotImplementedException(); }
             set { throw new NotImplementedException(); }
         }
+
+        /// <summary>The layer's shape in the map's coordinate system, for drawing and identifying.</summary>
+        internal Shape ProjectForView(Layer layer, Shape shape)
+        {
+            return shape;
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 
 namespace MireVo
 {
@@ -19,6 +20,12 @@ namespace MireVo
         }
 
         public void AddLayer(string name, string style)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>The server's GetMap image of the extent at that pixel size.</summary>
+        internal System.Drawing.Image GetMap(Rectangle extent, int width, int height)
         {
             throw new NotImplementedException();
         }
