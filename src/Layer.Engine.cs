@@ -166,7 +166,9 @@ namespace MireVo
                 case NetTopologySuite.IO.Esri.Dbf.DbfType.Logical:
                     return typeof(bool);
                 case NetTopologySuite.IO.Esri.Dbf.DbfType.Numeric:
-                    return field.NumericScale == 0 && field.Length < 10 ? typeof(int) : field.NumericScale == 0 ? typeof(long) : typeof(double);
+                    if (field is NetTopologySuite.IO.Esri.Dbf.Fields.DbfNumericInt32Field)
+                        return typeof(int);
+                    return field is NetTopologySuite.IO.Esri.Dbf.Fields.DbfNumericInt64Field ? typeof(long) : typeof(double);
                 case NetTopologySuite.IO.Esri.Dbf.DbfType.Float:
                     return typeof(double);
                 default:
