@@ -1,0 +1,85 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Net;
+using MireVo.Web;
+using Xunit;
+
+namespace MireVo.Tests
+{
+    /// <summary>Against the test WMS that tests/servers/wms.sh serves (MapServer over tests/wms/test.map).</summary>
+    public class WmsTests
+    {
+        private const string Server = "http://127.0.0.1:8089/";
+        private const string MapServ = Server + "cgi-bin/mapserv?";
+
+        [Fact]
+        public void CapabilitiesListTheServedLayers()
+        {
+            WmsCapabilities caps = new WmsCapabilities(MapServ);
+            Assert.Equal("MireVo test WMS", caps.ServiceTitle);
+            Assert.Equal(MapServ, caps.MapUrl);
+            Assert.Equal(MapServ, caps.FeatureInfoUrl);
+            Assert.Equal(new[] { "polygons", "lines", "points" }, caps.Layers.Select(l => l.Name));
+            Assert.Equal(new[] { "Test polygons", "Test lines", "Test points" }, caps.Layers.Select(l => l.Title));
+            Assert.Equal(new[] { true, false, false }, caps.Layers.Select(l => l.Queryable));
+            Assert.Equal(new[] { "red", "blue" }, caps.Layers[0].Styles.Select(s => s.Name));
+            Rectangle own = caps.Layers[0].GeoExtent;
+            Assert.Equal(new[] { 0.0, 40, 30, 0 }, new[] { own.Left, own.Top, own.Right, own.Bottom });
+            // The points layer has no box of its own: it takes the map's, through its group.
+            Rectangle inherited = caps.Layers[2].GeoExtent;
+            Assert.Equal(new[] { -10.0, 50, 40, -10 }, new[] { inherited.Left, inherited.Top, inherited.Right, inherited.Bottom });
+        }
+
+        [Fact]
+        public void VersionOneOneReadsTheLatLonBoundingBox()
+        {
+            Rectangle extent = new WmsCapabilities(MapServ + "VERSION=1.1.1&").Layers[1].GeoExtent;
+            Assert.Equal(new[] { 0.0, 45, 30, -5 }, new[] { extent.Left, extent.Top, extent.Right, extent.Bottom });
+        }
+
+        [Theory]
+        [InlineData(MapServ + "UPDATESEQUENCE=5&", "UPDATESEQUENCE parameter (5) is higher")]
+        [InlineData(Server + "test.map?", "Invalid content type")]
+        [InlineData(Server + "other.xml?", "Element not found: WMS_Capabilities")]
+        public void BadAnswersRaiseTheirErrors(string url, string message)
+        {
+            Assert.Contains(message, Assert.Throws<Exception>(() => new WmsCapabilities(url)).Message);
+        }
+
+        [Fact]
+        public void NoServerAnswering()
+        {
+            Assert.Throws<WebException>(() => new WmsCapabilities("http://127.0.0.1:1/wms?"));
+        }
+
+        [Fact]
+        public void GetMapShowsTheServedColourWhereTheFeaturesAre()
+        {
+            WmsLayer wms = new WmsLayer(MapServ);
+            wms.AddLayer("polygons");
+            using (Bitmap image = (Bitmap)wms.GetMap(new Rectangle(0, 40, 40, 0), 40, 40))
+            {
+                Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), image.GetPixel(5, 35).ToArgb());
+                Assert.Equal(0, image.GetPixel(15, 35).A);
+            }
+        }
+
+        [Fact]
+        public void GetMapAsksForTheLayersStyle()
+        {
+            WmsLayer wms = new WmsLayer(MapServ);
+            wms.AddLayer("polygons", "blue");
+            using (Bitmap image = (Bitmap)wms.GetMap(new Rectangle(0, 10, 10, 0), 10, 10))
+                Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), image.GetPixel(5, 5).ToArgb());
+        }
+
+        [Fact]
+        public void GetMapOfAnUnknownLayerRaisesTheServersError()
+        {
+            WmsLayer wms = new WmsLayer(MapServ);
+            wms.AddLayer("nothing");
+            Assert.Contains("LayerNotDefined", Assert.Throws<Exception>(() => wms.GetMap(new Rectangle(0, 10, 10, 0), 10, 10)).Message);
+        }
+    }
+}
