@@ -23,42 +23,86 @@ namespace MireVo
 
 		public int FieldCount
 		{
-			get { throw new NotImplementedException(); }
+			get { return m_layer.m_table.Columns.Count; }
 		}
 
 		public string FieldName(int index)
 		{
-			throw new NotImplementedException();
+			return m_layer.m_table.Columns[index].ColumnName;
 		}
 
+		/// <summary>The field type of the column's .NET type; a type with no field type of its own reads as Char.</summary>
 		public FieldType FieldType(int index)
 		{
-			throw new NotImplementedException();
+			switch (Type.GetTypeCode(m_layer.m_table.Columns[index].DataType))
+			{
+				case TypeCode.Byte:
+				case TypeCode.SByte:
+				case TypeCode.Int16:
+				case TypeCode.UInt16:
+				case TypeCode.Int32:
+				case TypeCode.UInt32:
+				case TypeCode.Int64:
+				case TypeCode.UInt64:
+					return MireVo.FieldType.Integer;
+				case TypeCode.Single:
+				case TypeCode.Double:
+				case TypeCode.Decimal:
+					return MireVo.FieldType.Double;
+				case TypeCode.Boolean:
+					return MireVo.FieldType.Boolean;
+				case TypeCode.DateTime:
+					return MireVo.FieldType.Date;
+				default:
+					return MireVo.FieldType.Char;
+			}
 		}
 
+		/// <summary>The value of the field in the current record; at EOF there is none.</summary>
 		public object FieldValue(int index)
 		{
-			throw new NotImplementedException();
+			if (EOF)
+				throw new InvalidOperationException("The recordset is at EOF: there is no current record.");
+			return m_layer.m_table.Rows[m_records[m_nPos]][index];
 		}
 
+		/// <summary>The field by its index or by its name (the name's case ignored).</summary>
 		public Field GetField(object index)
 		{
-			throw new NotImplementedException();
+			int n;
+			if (index is string)
+			{
+				n = new Fields(this).GetFieldIndex((string)index);
+				if (n < 0)
+					throw new ArgumentException("No field is named " + index + ".");
+			}
+			else
+			{
+				n = Convert.ToInt32(index);
+				if (n < 0 || n >= FieldCount)
+					throw new ArgumentOutOfRangeException("index", "The field index " + n + " is out of range.");
+			}
+			return new Field(this, n);
 		}
 
 		public bool EOF
 		{
-			get { throw new NotImplementedException(); }
+			get { return m_nPos >= m_records.Count; }
 		}
 
+		/// <summary>Moves to the first record; a recordset with no records has none to move to.</summary>
 		public void MoveFirst()
 		{
-			throw new NotImplementedException();
+			if (m_records.Count == 0)
+				throw new InvalidOperationException("The recordset has no records.");
+			m_nPos = 0;
 		}
 
 		public void MoveNext()
 		{
-			throw new NotImplementedException();
+			if (EOF)
+				throw new InvalidOperationException("The recordset is at EOF.");
+			m_nPos++;
 		}
 
 		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
