@@ -171,7 +171,7 @@ namespace MireVo
             Layer l = layer as Layer ?? this[layer];
             if (!m_layers.Contains(l))
                 return false;
-            Envelope env = l.GetEnvelope();
+            Envelope env = ProjectedEnvelope(l);
             return env.IsNull || env.Intersects(ViewEnvelope());
         }
 
@@ -253,7 +253,7 @@ namespace MireVo
                     return m_fullExtent;
                 Envelope env = new Envelope();
                 foreach (Layer layer in m_layers)
-                    env.ExpandToInclude(layer.GetEnvelope());
+                    env.ExpandToInclude(ProjectedEnvelope(layer));
                 if (env.IsNull)
                     return Extent;
                 return new Rectangle(env.MinX, env.MaxY, env.MaxX, env.MinY);
