@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.IO;
 
 namespace MireVo
@@ -65,9 +66,39 @@ namespace MireVo
 			bw.Write((int)m_fillStyle);
 		}
 
+		/// <summary>
+		/// A width x height picture of the symbol on backColor: a centred point marker, a line
+		/// across, an inset filled rectangle for polygons, or a frame for image layers.
+		/// </summary>
 		public Image CreateIcon(LayerType layerType, int width, int height, Color backColor)
 		{
-			throw new NotImplementedException();
+			Bitmap bmp = new Bitmap(width, height);
+			using (Graphics g = Graphics.FromImage(bmp))
+			{
+				g.Clear(backColor);
+				switch (layerType)
+				{
+					case LayerType.Point:
+						DrawMarker(g, width / 2f, height / 2f);
+						break;
+					case LayerType.Line:
+						using (Pen pen = CreatePen())
+							g.DrawLine(pen, 0, height / 2f, width, height / 2f);
+						break;
+					case LayerType.Polygon:
+						using (GraphicsPath path = new GraphicsPath())
+						{
+							path.AddRectangle(new RectangleF(2, 2, width - 5, height - 5));
+							DrawPolygon(g, path);
+						}
+						break;
+					default:
+						using (Pen pen = new Pen(m_lineColor))
+							g.DrawRectangle(pen, 0, 0, width - 1, height - 1);
+						break;
+				}
+			}
+			return bmp;
 		}
 	}
 }
