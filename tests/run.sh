@@ -14,12 +14,13 @@ fi
 bash tests/servers/proj.sh
 dotnet build tests/MireVo.Tests.csproj -c Release -nologo -v q
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
+log=$(mktemp)
 set +e
-MONO_IOMAP=all xvfb-run -a mono "$runner" tests/bin/Release/net48/MireVo.Tests.dll -noshadow -parallel none | tee /tmp/mirevo-tests.log
+MONO_IOMAP=all xvfb-run -a mono "$runner" tests/bin/Release/net48/MireVo.Tests.dll -noshadow -parallel none | tee "$log"
 rc=${PIPESTATUS[0]}
 set -e
 # A plain closing line: N passed, N failed.
-sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\), Skipped: \([0-9]*\).*/\1 \2 \3 \4/p' /tmp/mirevo-tests.log | tail -1 | {
+sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\), Skipped: \([0-9]*\).*/\1 \2 \3 \4/p' "$log" | tail -1 | {
   read -r total errors failed skipped && echo "$((total - failed - skipped)) passed, $((failed + errors)) failed, $skipped skipped"
 }
 exit "$rc"
