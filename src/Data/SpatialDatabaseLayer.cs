@@ -615,6 +615,7 @@ namespace MireVo.Data
 
             var cmd = factory.CreateCommand();
             cmd.CommandText = query;
+            this.AddFilterParameter(cmd);
 
             var db = factory.CreateConnection();
             db.ConnectionString = connString;
@@ -652,6 +653,7 @@ namespace MireVo.Data
                 cmd = factory.CreateCommand();
                 cmd.CommandText = query;
                 cmd.Connection = db;
+                this.AddFilterParameter(cmd);
 
                 reader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }

@@ -76,7 +76,21 @@ namespace MireVo.Data
 			if (m_isInited)
 				return;
 
-			throw new NotImplementedException();
+			// The first row gives the shape type.
+			DataTable dt = new DataTable();
+			using (DbDataReader reader = ExecuteReader(BuildSelectStmt(GetSpatialFieldCode(), null, null)))
+			{
+				for (int i = 1; i < reader.FieldCount; i++)
+				{
+					if (string.Compare(reader.GetName(i), m_spatialDataField, true) != 0)
+						dt.Columns.Add(reader.GetName(i), reader.GetFieldType(i));
+				}
+				if (reader.Read() && !reader.IsDBNull(0))
+					m_shapeType = Layer.ReadShape(reader.GetValue(0), GetDataType()).ShapeType;
+			}
+
+			SetHeaderColumns(dt, -1, -1, -1, GetDataType());
+			m_isInited = true;
 		}
 
 		/// <summary>

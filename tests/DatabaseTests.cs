@@ -1,0 +1,127 @@
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Linq;
+using MireVo.Data;
+using Xunit;
+
+namespace MireVo.Tests
+{
+    /// <summary>The database layers against the servers of tests/servers/db.sh, and the DataTable layers.</summary>
+    public class DatabaseTests
+    {
+        private const string Pg = "Host=127.0.0.1;Database=mirevo;Username=mirevo;Password=mirevo";
+        private const string My = "Server=127.0.0.1;Database=mirevo;User ID=mirevo;Password=mirevo";
+
+        private static Layer Add(SpatialDatabaseLayer db, Windows.Map map = null)
+        {
+            return (map ?? new Windows.Map()).AddLayer(db);
+        }
+
+        private static string[] Names(Layer layer)
+        {
+            return layer.m_table.Rows.Cast<DataRow>().Select(r => Convert.ToString(r["name"])).ToArray();
+        }
+
+        [Fact]
+        public void PostgreSqlLayerReadsPolygonsWithSridAndFields()
+        {
+            PostgreSqlLayer db = new PostgreSqlLayer("Npgsql", Pg, "polygons", "geom");
+            db.FieldList = "name, code";
+            Layer layer = Add(db);
+            Assert.Equal("polygons", layer.Name);
+            Assert.Equal(LayerType.Polygon, layer.LayerType);
+            Assert.Equal(new[] { "West", "East", "North" }, Names(layer));
+            Assert.Equal(new[] { "name", "code" }, layer.m_table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal(2, layer.m_shapes[2].m_parts.Count);
+            Assert.Same(db.CoordinateSystem, layer.m_coordSystem);
+        }
+
+        [Fact]
+        public void MySqlLayerReadsLines()
+        {
+            MySqlLayer db = new MySqlLayer("MySqlConnector", My, "polylines", "geom");
+            db.FieldList = "name";
+            Layer layer = Add(db);
+            Assert.Equal(LayerType.Line, layer.LayerType);
+            Assert.Equal(new[] { "Road", "River", "Path" }, Names(layer));
+            Assert.Equal(30, layer.m_shapes[0].Length, 9);
+        }
+
+        [Fact]
+        public void FilterExpressionAndViewExtentNarrowTheRows()
+        {
+            Map map = new Map();
+            PostgreSqlLayer db = new PostgreSqlLayer("Npgsql", Pg, "points", "geom");
+            db.FieldList = "name";
+            db.FilterExpression = "code > 150";
+            Layer layer = map.AddLayer(db, null);
+            Assert.Equal(new[] { "Beta", "Gamma", "Delta" }, Names(layer));
+            map.Extent = new Rectangle(0, 10, 10, 0);
+            layer.PrepareDraw(map);
+            Assert.Equal(new[] { "Delta" }, Names(layer));
+        }
+
+        [Fact]
+        public void WkbAndShapeDataLayersReadTheirColumns()
+        {
+            WkbDataLayer wkb = new WkbDataLayer("MySqlConnector", My, "wkb_polygons", "wkb");
+            wkb.FieldList = "name";
+            Layer layer = Add(wkb);
+            Assert.Equal(LayerType.Polygon, layer.LayerType);
+            Assert.Equal(new[] { "West", "East", "North" }, Names(layer));
+            Layer shp = Add(new ShapeDataLayer("Npgsql", Pg, "shp_polygons", "shp") { FieldList = "name" });
+            Assert.Equal(LayerType.Polygon, shp.LayerType);
+            Assert.Equal(2, shp.m_shapes[2].m_parts.Count);
+            Assert.Equal(layer.m_shapes[2].Extent.Top, shp.m_shapes[2].Extent.Top);
+        }
+
+        [Fact]
+        public void PointDataLayerReadsXYColumns()
+        {
+            Layer layer = Add(new PointDataLayer("Npgsql", Pg, "xy_points", "x", "y"));
+            Assert.Equal(LayerType.Point, layer.LayerType);
+            Assert.Equal(new[] { "Alpha", "Beta", "Gamma", "Delta" }, Names(layer));
+            Assert.Equal(30, layer.m_shapes[2].Extent.Top);
+        }
+
+        [Fact]
+        public void MissingTableAndWrongFieldFail()
+        {
+            Assert.ThrowsAny<DbException>(() => Add(new PostgreSqlLayer("Npgsql", Pg, "no_such_table", "geom")));
+            Exception e = Assert.Throws<Exception>(() => Add(new PointDataLayer("MySqlConnector", My, "xy_points", "lon", "y")));
+            Assert.Equal("X field not found.", e.Message);
+        }
+
+        private static DataTable Table(string column, Type type, params object[] values)
+        {
+            DataTable dt = new DataTable("memory");
+            dt.Columns.Add("name", typeof(string));
+            dt.Columns.Add(column, type);
+            for (int i = 0; i < values.Length; i += 2)
+                dt.Rows.Add(values[i], values[i + 1]);
+            return dt;
+        }
+
+        [Fact]
+        public void DataTableLayersReadTheirGeometryColumn()
+        {
+            Windows.Map map = new Windows.Map();
+            var wkt = new NetTopologySuite.IO.WKTReader();
+            Layer spatial = map.AddSpatialDataLayer(Table("wkb", typeof(byte[]), "Road", wkt.Read("LINESTRING(0 15,30 15)").AsBinary()), "wkb");
+            Assert.Equal(LayerType.Line, spatial.LayerType);
+            Assert.Equal(new[] { "name" }, spatial.m_table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Shape box = Shape.FromGeometry(wkt.Read("POLYGON((0 0,0 10,10 10,10 0,0 0))"));
+            Layer shapes = map.AddShapeDataLayer(Table("shp", typeof(byte[]), "West", box.ShapeData, "None", DBNull.Value), "shp");
+            Assert.Equal(LayerType.Polygon, shapes.LayerType);
+            Assert.Equal(2, shapes.m_shapes.Count);
+            DataTable xy = Table("x", typeof(double), "Alpha", 5.0);
+            xy.Columns.Add("y", typeof(double));
+            xy.Rows[0]["y"] = 7.0;
+            Layer points = map.AddPointDataLayer(xy, "x", "y");
+            Assert.Equal(7, points.m_shapes[0].Extent.Top);
+            Exception e = Assert.Throws<Exception>(() => map.AddSpatialDataLayer(xy, "geom"));
+            Assert.Equal("Spatial data field not found.", e.Message);
+        }
+    }
+}
