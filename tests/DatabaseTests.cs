@@ -123,5 +123,20 @@ namespace MireVo.Tests
             Exception e = Assert.Throws<Exception>(() => map.AddSpatialDataLayer(xy, "geom"));
             Assert.Equal("Spatial data field not found.", e.Message);
         }
+
+        [Fact]
+        public void SqlServerAndOracleLayersReadThroughTheirProviders()
+        {
+            Stubs.SqlServerFactory.Register();
+            SqlServerLayer sql = new SqlServerLayer(Pg, "polygons", "geom") { FieldList = "name" };
+            sql.FilterExpression = "code <> 2";
+            Layer layer = Add(sql);
+            Assert.Equal(LayerType.Polygon, layer.LayerType);
+            Assert.Equal(new[] { "West", "North" }, Names(layer));
+            Assert.Equal(2, layer.m_shapes[1].m_parts.Count);
+            Layer oracle = Add(new OracleLayer("Oracle.DataAccess.Client", Pg, "polylines", "geom") { FieldList = "name" });
+            Assert.Equal(LayerType.Line, oracle.LayerType);
+            Assert.Equal(new[] { "Road", "River", "Path" }, Names(oracle));
+        }
     }
 }
