@@ -9,9 +9,10 @@ namespace MireVo
     /// <summary>
     /// The engine map's layers and view. The view is a center, a resolution (map units per pixel)
     /// and a rotation over a Width x Height pixel area; Extent is the unrotated rectangle it shows.
-    /// Layer 0 is drawn first, so the last layer added lies on top.
+    /// Layer 0 is drawn first, so the last layer added lies on top. The map is its own layer
+    /// enumerator, so it is not IDisposable: a foreach over it would dispose it.
     /// </summary>
-    internal partial class Map : IDisposable
+    internal partial class Map
     {
         private List<Layer> m_layers;
         private int m_width;
