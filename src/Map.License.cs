@@ -4,9 +4,10 @@ namespace MireVo
 {
     internal partial class Map
     {
+        /// <summary>No key can be verified here, so every key is refused.</summary>
         public void SetLicenseKey(string key)
         {
-            throw new NotImplementedException();
+            throw new ArgumentException("The license key cannot be verified and is refused.", "key");
         }
     }
 }

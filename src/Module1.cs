@@ -16,9 +16,54 @@ internal partial class Module1
 	[System.Security.SuppressUnmanagedCodeSecurityAttribute()]
 	public static extern int _IsDllLoaded();
 
-	[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-	[System.Security.SuppressUnmanagedCodeSecurityAttribute()]
-	public static unsafe extern double _LatLongToDouble(sbyte* value);
+	/// <summary>
+	/// Reads an angle from ANSI text: degrees, minutes and seconds with a hemisphere letter (N, E,
+	/// S, W; S and W negative) or a leading sign. Any other character parts the numbers, so a
+	/// degree sign that arrives as '?' or as the byte 0xB0 does too. Text that is no angle throws
+	/// FormatException.
+	/// </summary>
+	public static unsafe double _LatLongToDouble(sbyte* value)
+	{
+		System.Text.StringBuilder text = new System.Text.StringBuilder();
+		for (byte* p = (byte*)value; p != null && *p != 0; p++)
+		{
+			text.Append((char)*p);
+		}
+		string s = text.ToString().Trim();
+		bool negative = s.StartsWith("-");
+		char hemisphere = '\0';
+		System.Collections.Generic.List<double> parts = new System.Collections.Generic.List<double>();
+		int i = negative || s.StartsWith("+") ? 1 : 0;
+		while (i < s.Length)
+		{
+			char c = char.ToUpperInvariant(s[i]);
+			if (char.IsDigit(c) || c == '.')
+			{
+				int start = i;
+				while (i < s.Length && (char.IsDigit(s[i]) || s[i] == '.'))
+				{
+					i++;
+				}
+				parts.Add(double.Parse(s.Substring(start, i - start), System.Globalization.CultureInfo.InvariantCulture));
+				continue;
+			}
+			if (c < 128 && char.IsLetter(c))
+			{
+				if (hemisphere != '\0' || "NSEW".IndexOf(c) < 0)
+				{
+					throw new FormatException("'" + s + "' is no angle.");
+				}
+				hemisphere = c;
+			}
+			i++;
+		}
+		if (parts.Count == 0 || parts.Count > 3 || (parts.Count > 1 && parts[1] >= 60) || (parts.Count > 2 && parts[2] >= 60))
+		{
+			throw new FormatException("'" + s + "' is no angle.");
+		}
+		double result = parts[0] + (parts.Count > 1 ? parts[1] / 60 : 0) + (parts.Count > 2 ? parts[2] / 3600 : 0);
+		return negative || hemisphere == 'S' || hemisphere == 'W' ? -result : result;
+	}
 
 	[System.Runtime.InteropServices.DllImportAttribute("oleaut32.dll", EntryPoint="VariantClear", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
 	[System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
