@@ -334,7 +334,7 @@ namespace MireVo
             set { m_pixelPerInch = value; }
         }
 
-        /// <summary>The angle in degrees, counterclockwise, by which the map is turned on the screen.</summary>
+        /// <summary>The angle in degrees, clockwise, by which the map is turned on the screen.</summary>
         public double Rotation
         {
             get { return m_rotation; }
@@ -348,7 +348,7 @@ namespace MireVo
         /// <summary>The pixel position of a map point, with the view's rotation.</summary>
         internal PointF ToPixel(double x, double y)
         {
-            double a = m_rotation * Math.PI / 180;
+            double a = -m_rotation * Math.PI / 180;
             double dx = x - m_centerX, dy = y - m_centerY;
             double rx = dx * Math.Cos(a) - dy * Math.Sin(a);
             double ry = dx * Math.Sin(a) + dy * Math.Cos(a);
@@ -357,7 +357,7 @@ namespace MireVo
 
         internal Coordinate ToMap(double px, double py)
         {
-            double a = -m_rotation * Math.PI / 180;
+            double a = m_rotation * Math.PI / 180;
             double rx = (px - m_width / 2.0) * m_resolution, ry = (m_height / 2.0 - py) * m_resolution;
             return new Coordinate(m_centerX + rx * Math.Cos(a) - ry * Math.Sin(a), m_centerY + rx * Math.Sin(a) + ry * Math.Cos(a));
         }

@@ -80,7 +80,7 @@ namespace MireVo.Tests
             Assert.Equal(new[] { 20.0, 0.0 }, new[] { c.X, c.Y }, new Near());
             map.RotationAngle = 90;
             Point p = map.ToMapPoint(150, 100);
-            Assert.Equal(new[] { 20.0, -10.0 }, new[] { p.X, p.Y }, new Near());
+            Assert.Equal(new[] { 20.0, 10.0 }, new[] { p.X, p.Y }, new Near());
             Point back = map.FromMapPoint(p);
             Assert.Equal(new[] { 150.0, 100.0 }, new[] { back.X, back.Y }, new Near());
         }
