@@ -14,7 +14,8 @@ namespace MireVo
 
         /// <summary>
         /// A layer over a database layer's table, named after the table: its shape type and
-        /// coordinate system from the table, and the rows in the map's view.
+        /// coordinate system from the table, and the rows in the map's view (all of them while
+        /// the map has no extent set).
         /// </summary>
         internal static Layer FromDatabase(SpatialDatabaseLayer dbLayer, Map map)
         {
@@ -24,7 +25,11 @@ namespace MireVo
             layer.m_name = dbLayer.m_tableName;
             layer.m_coordSystem = dbLayer.CoordinateSystem;
             layer.SetType(ToLayerType(dbLayer.ShapeType));
-            layer.PrepareDraw(map);
+            // A map that shows its layers in full reads all rows first.
+            if (map.ExtentSet)
+                layer.PrepareDraw(map);
+            else
+                layer.ReadRows(null);
             return layer;
         }
 
@@ -42,19 +47,22 @@ namespace MireVo
         }
 
         /// <summary>
-        /// Reads the rows whose shapes meet the envelope: each shape from the spatial column by its
-        /// type (WKB, shapefile record or the X/Y columns) and the header's other columns as the
-        /// layer's fields.
+        /// Reads the rows whose shapes meet the envelope (null: all rows): each shape from the
+        /// spatial column by its type (WKB, shapefile record or the X/Y columns) and the header's
+        /// other columns as the layer's fields.
         /// </summary>
         private unsafe void ReadRows(Envelope env)
         {
-            SExtent ext;
-            ext.left = env.MinX;
-            ext.top = env.MaxY;
-            ext.right = env.MaxX;
-            ext.bottom = env.MinY;
+            SExtent ext = new SExtent();
+            if (env != null)
+            {
+                ext.left = env.MinX;
+                ext.top = env.MaxY;
+                ext.right = env.MaxX;
+                ext.bottom = env.MinY;
+            }
             int spatialIndex;
-            DataTable dt = m_dbLayer.Select(&ext, null, &spatialIndex);
+            DataTable dt = m_dbLayer.Select(env == null ? null : &ext, null, &spatialIndex);
             DataTableAdapter* columns = m_dbLayer.m_pColumns;
             DataTable header = Module1.GetDataTable(&columns->table);
             if (columns->spatialIndex >= 0)

@@ -34,30 +34,35 @@ namespace MireVo.Tests
             Assert.Equal(new[] { "West", "East", "North" }, Names(layer));
             Assert.Equal(new[] { "name", "code" }, layer.m_table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.Equal(2, layer.m_shapes[2].m_parts.Count);
-            Assert.Same(db.CoordinateSystem, layer.m_coordSystem);
+            Assert.Equal((CoordSystemCode)4326, layer.m_coordSystem.m_code);
+            Assert.NotSame(CoordSystem.WGS1984, layer.m_coordSystem);
         }
 
         [Fact]
-        public void MySqlLayerReadsLines()
+        public void MySqlLayerReadsLinesThatIdentifyFinds()
         {
+            Windows.Map map = new Windows.Map();
             MySqlLayer db = new MySqlLayer("MySqlConnector", My, "polylines", "geom");
             db.FieldList = "name";
-            Layer layer = Add(db);
+            Layer layer = Add(db, map);
             Assert.Equal(LayerType.Line, layer.LayerType);
             Assert.Equal(new[] { "Road", "River", "Path" }, Names(layer));
             Assert.Equal(30, layer.m_shapes[0].Length, 9);
+            Assert.Equal("River", map.Identify(new Point(15, 30), 2).FieldValue(0));
         }
 
         [Fact]
-        public void FilterExpressionAndViewExtentNarrowTheRows()
+        public void FilterExpressionAndTheViewInTheMapsSystemNarrowTheRows()
         {
             Map map = new Map();
+            CoordSystem mercator = new CoordSystem((CoordSystemCode)3857);
+            map.CoordinateSystem = mercator;
             PostgreSqlLayer db = new PostgreSqlLayer("Npgsql", Pg, "points", "geom");
             db.FieldList = "name";
             db.FilterExpression = "code > 150";
             Layer layer = map.AddLayer(db, null);
             Assert.Equal(new[] { "Beta", "Gamma", "Delta" }, Names(layer));
-            map.Extent = new Rectangle(0, 10, 10, 0);
+            map.Extent = mercator.TransformRectangle(CoordSystem.WGS1984, new Rectangle(0, 10, 10, 0));
             layer.PrepareDraw(map);
             Assert.Equal(new[] { "Delta" }, Names(layer));
         }
