@@ -47,7 +47,8 @@ namespace MireVo.Windows
         /// <summary>Hands the animation layer's shapes to the buffer map, which draws them over the map.</summary>
         private void AddAnimationLayer(MireVo.Map mapBuffer)
         {
-            throw new NotImplementedException();
+            if (AnimationLayerCreated && m_AnimationLayer.Visible)
+                mapBuffer.AddMapShapes((MapShapes)m_AnimationLayer.GetDynamicLayer());
         }
     }
 }
