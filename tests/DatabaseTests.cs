@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.Common;
+using System.Drawing;
 using System.Linq;
 using MireVo.Data;
 using Xunit;
@@ -13,9 +14,18 @@ namespace MireVo.Tests
         private const string Pg = "Host=127.0.0.1;Database=mirevo;Username=mirevo;Password=mirevo";
         private const string My = "Server=127.0.0.1;Database=mirevo;User ID=mirevo;Password=mirevo";
 
-        private static Layer Add(SpatialDatabaseLayer db, Windows.Map map = null)
+        /// <summary>The layer on a new map of DrawingTests.NewMap, showing (-5, -5)-(45, 45).</summary>
+        private static Layer Add(SpatialDatabaseLayer db, out Windows.Map map)
         {
-            return (map ?? new Windows.Map()).AddLayer(db);
+            map = DrawingTests.NewMap();
+            return map.AddLayer(db);
+        }
+
+        /// <summary>Whether the layer, drawn in magenta, colours the pixel of map point (x, y).</summary>
+        private static bool Drawn(Windows.Map map, Layer layer, double x, double y)
+        {
+            layer.Symbol.FillColor = layer.Symbol.LineColor = Color.Magenta;
+            return map.GetBitmap(200, 200).GetPixel((int)(4 * x + 20), (int)(180 - 4 * y)).ToArgb() == Color.Magenta.ToArgb();
         }
 
         private static string[] Names(Layer layer)
@@ -28,7 +38,7 @@ namespace MireVo.Tests
         {
             PostgreSqlLayer db = new PostgreSqlLayer("Npgsql", Pg, "polygons", "geom");
             db.FieldList = "name, code";
-            Layer layer = Add(db);
+            Layer layer = Add(db, out Windows.Map map);
             Assert.Equal("polygons", layer.Name);
             Assert.Equal(LayerType.Polygon, layer.LayerType);
             Assert.Equal(new[] { "West", "East", "North" }, Names(layer));
@@ -36,19 +46,21 @@ namespace MireVo.Tests
             Assert.Equal(2, layer.m_shapes[2].m_parts.Count);
             Assert.Equal((CoordSystemCode)4326, layer.m_coordSystem.m_code);
             Assert.NotSame(CoordSystem.WGS1984, layer.m_coordSystem);
+            Assert.True(Drawn(map, layer, 5, 5));
+            Assert.False(Drawn(map, layer, 15, 30));
         }
 
         [Fact]
         public void MySqlLayerReadsLinesThatIdentifyFinds()
         {
-            Windows.Map map = new Windows.Map();
             MySqlLayer db = new MySqlLayer("MySqlConnector", My, "polylines", "geom");
             db.FieldList = "name";
-            Layer layer = Add(db, map);
+            Layer layer = Add(db, out Windows.Map map);
             Assert.Equal(LayerType.Line, layer.LayerType);
             Assert.Equal(new[] { "Road", "River", "Path" }, Names(layer));
             Assert.Equal(30, layer.m_shapes[0].Length, 9);
             Assert.Equal("River", map.Identify(new Point(15, 30), 2).FieldValue(0));
+            Assert.True(Drawn(map, layer, 15, 30));
         }
 
         [Fact]
@@ -72,29 +84,32 @@ namespace MireVo.Tests
         {
             WkbDataLayer wkb = new WkbDataLayer("MySqlConnector", My, "wkb_polygons", "wkb");
             wkb.FieldList = "name";
-            Layer layer = Add(wkb);
+            Layer layer = Add(wkb, out Windows.Map map);
             Assert.Equal(LayerType.Polygon, layer.LayerType);
             Assert.Equal(new[] { "West", "East", "North" }, Names(layer));
-            Layer shp = Add(new ShapeDataLayer("Npgsql", Pg, "shp_polygons", "shp") { FieldList = "name" });
+            Assert.True(Drawn(map, layer, 25, 5));
+            Layer shp = Add(new ShapeDataLayer("Npgsql", Pg, "shp_polygons", "shp") { FieldList = "name" }, out map);
             Assert.Equal(LayerType.Polygon, shp.LayerType);
             Assert.Equal(2, shp.m_shapes[2].m_parts.Count);
             Assert.Equal(layer.m_shapes[2].Extent.Top, shp.m_shapes[2].Extent.Top);
+            Assert.True(Drawn(map, shp, 25, 5));
         }
 
         [Fact]
         public void PointDataLayerReadsXYColumns()
         {
-            Layer layer = Add(new PointDataLayer("Npgsql", Pg, "xy_points", "x", "y"));
+            Layer layer = Add(new PointDataLayer("Npgsql", Pg, "xy_points", "x", "y"), out Windows.Map map);
             Assert.Equal(LayerType.Point, layer.LayerType);
             Assert.Equal(new[] { "Alpha", "Beta", "Gamma", "Delta" }, Names(layer));
             Assert.Equal(30, layer.m_shapes[2].Extent.Top);
+            Assert.True(Drawn(map, layer, 15, 30));
         }
 
         [Fact]
         public void MissingTableAndWrongFieldFail()
         {
-            Assert.ThrowsAny<DbException>(() => Add(new PostgreSqlLayer("Npgsql", Pg, "no_such_table", "geom")));
-            Exception e = Assert.Throws<Exception>(() => Add(new PointDataLayer("MySqlConnector", My, "xy_points", "lon", "y")));
+            Assert.ThrowsAny<DbException>(() => Add(new PostgreSqlLayer("Npgsql", Pg, "no_such_table", "geom"), out Windows.Map map));
+            Exception e = Assert.Throws<Exception>(() => Add(new PointDataLayer("MySqlConnector", My, "xy_points", "lon", "y"), out Windows.Map map));
             Assert.Equal("X field not found.", e.Message);
         }
 
@@ -111,7 +126,7 @@ namespace MireVo.Tests
         [Fact]
         public void DataTableLayersReadTheirGeometryColumn()
         {
-            Windows.Map map = new Windows.Map();
+            Windows.Map map = DrawingTests.NewMap();
             var wkt = new NetTopologySuite.IO.WKTReader();
             Layer spatial = map.AddSpatialDataLayer(Table("wkb", typeof(byte[]), "Road", wkt.Read("LINESTRING(0 15,30 15)").AsBinary()), "wkb");
             Assert.Equal(LayerType.Line, spatial.LayerType);
@@ -120,6 +135,7 @@ namespace MireVo.Tests
             Layer shapes = map.AddShapeDataLayer(Table("shp", typeof(byte[]), "West", box.ShapeData, "None", DBNull.Value), "shp");
             Assert.Equal(LayerType.Polygon, shapes.LayerType);
             Assert.Equal(2, shapes.m_shapes.Count);
+            Assert.True(Drawn(map, shapes, 5, 5));
             DataTable xy = Table("x", typeof(double), "Alpha", 5.0);
             xy.Columns.Add("y", typeof(double));
             xy.Rows[0]["y"] = 7.0;
@@ -135,13 +151,15 @@ namespace MireVo.Tests
             Stubs.SqlServerFactory.Register();
             SqlServerLayer sql = new SqlServerLayer(Pg, "polygons", "geom") { FieldList = "name" };
             sql.FilterExpression = "code <> 2";
-            Layer layer = Add(sql);
+            Layer layer = Add(sql, out Windows.Map map);
             Assert.Equal(LayerType.Polygon, layer.LayerType);
             Assert.Equal(new[] { "West", "North" }, Names(layer));
             Assert.Equal(2, layer.m_shapes[1].m_parts.Count);
-            Layer oracle = Add(new OracleLayer("Oracle.DataAccess.Client", Pg, "polylines", "geom") { FieldList = "name" });
+            Assert.True(Drawn(map, layer, 5, 25));
+            Layer oracle = Add(new OracleLayer("Oracle.DataAccess.Client", Pg, "polylines", "geom") { FieldList = "name" }, out map);
             Assert.Equal(LayerType.Line, oracle.LayerType);
             Assert.Equal(new[] { "Road", "River", "Path" }, Names(oracle));
+            Assert.True(Drawn(map, oracle, 20, 15));
         }
     }
 }
