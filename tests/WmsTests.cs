@@ -54,15 +54,17 @@ namespace MireVo.Tests
         }
 
         [Fact]
-        public void GetMapShowsTheServedColourWhereTheFeaturesAre()
+        public void WmsLayerIsDrawnInGetBitmap()
         {
+            Windows.Map map = DrawingTests.NewMap();
+            map.BackColor = Color.White;
             WmsLayer wms = new WmsLayer(MapServ);
             wms.AddLayer("polygons");
-            using (Bitmap image = (Bitmap)wms.GetMap(new Rectangle(0, 40, 40, 0), 40, 40))
-            {
-                Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), image.GetPixel(5, 35).ToArgb());
-                Assert.Equal(0, image.GetPixel(15, 35).A);
-            }
+            Assert.Equal(LayerType.Image, map.AddLayer(wms).LayerType);
+            Bitmap bmp = map.GetBitmap(200, 200);
+            // Map (x, y) lies at pixel (4x + 20, 180 - 4y): inside the West box, then between the boxes.
+            Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), bmp.GetPixel(40, 160).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(80, 160).ToArgb());
         }
 
         [Fact]
