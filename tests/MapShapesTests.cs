@@ -132,6 +132,23 @@ namespace MireVo.Tests
         }
 
         [Fact]
+        public void AGeoEventIsDrawnInGetBitmapWhileTheLayerIsVisible()
+        {
+            MireVo.Windows.Map map = NewMap();
+            GeoEvent geoEvent = new GeoEvent(Box(40, 40, 60, 60));
+            geoEvent.Symbol.FillColor = Color.Red;
+            map.AnimationLayer.Add(geoEvent);
+            using (Bitmap bitmap = map.GetBitmap(100, 100))
+            {
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(10, 10).ToArgb());
+            }
+            map.AnimationLayer.Visible = false;
+            using (Bitmap bitmap = map.GetBitmap(100, 100))
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(50, 50).ToArgb());
+        }
+
+        [Fact]
         public void StartAnimationRaisesRefreshAtTheIntervalAndStopAnimationStopsIt()
         {
             using (System.Windows.Forms.Form form = new System.Windows.Forms.Form())
@@ -144,7 +161,7 @@ namespace MireVo.Tests
                 map.StartAnimation(50);
                 Assert.Equal(1, count);
                 Pump(600);
-                Assert.True(count >= 1, "raised " + count + " times");
+                Assert.True(count >= 3, "raised " + count + " times");
                 map.StopAnimation();
                 Pump(100);
                 int stopped = count;
