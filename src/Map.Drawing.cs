@@ -356,13 +356,7 @@ namespace MireVo
         /// <summary>The ellipse inside the rectangle, as a polygon so that it turns with the view.</summary>
         public void DrawEllipse(double left, double top, double right, double bottom, Symbol symbol)
         {
-            Points ring = new Points(ShapeType.Polygon);
-            for (int i = 0; i <= 72; i++)
-            {
-                double a = 2 * Math.PI * (i % 72) / 72;
-                ring.Add((left + right) / 2 + (right - left) / 2 * Math.Cos(a), (top + bottom) / 2 + (top - bottom) / 2 * Math.Sin(a));
-            }
-            DrawShape(ring, symbol);
+            DrawShape(Shape.EllipseRing((left + right) / 2, (top + bottom) / 2, (right - left) / 2, (top - bottom) / 2), symbol);
         }
 
         /// <summary>The text with its top left corner at the map point.</summary>

@@ -92,16 +92,22 @@ namespace MireVo
 		/// <summary>Makes this shape a polygon of one ring around (x, y) with the given radius.</summary>
 		public void MakeCircle(double x, double y, double radius)
 		{
+			m_parts.Clear();
+			m_shapeType = ShapeType.Polygon;
+			m_parts.Add(EllipseRing(x, y, radius, radius));
+		}
+
+		/// <summary>A closed ring of 72 vertices around (x, y) with the two radii.</summary>
+		internal static Points EllipseRing(double x, double y, double radiusX, double radiusY)
+		{
 			const int vertices = 72;
 			Points ring = new Points(ShapeType.Polygon);
 			for (int i = 0; i <= vertices; i++)
 			{
 				double angle = 2 * Math.PI * (i % vertices) / vertices;
-				ring.Add(x + radius * Math.Cos(angle), y + radius * Math.Sin(angle));
+				ring.Add(x + radiusX * Math.Cos(angle), y + radiusY * Math.Sin(angle));
 			}
-			m_parts.Clear();
-			m_shapeType = ShapeType.Polygon;
-			m_parts.Add(ring);
+			return ring;
 		}
 
 		public byte[] ShapeData
