@@ -13,34 +13,24 @@ namespace MireVo
             return new Pen(m_lineColor, Math.Max(1, m_size));
         }
 
+        // The hatch that each hatched fill style draws.
+        private static readonly System.Collections.Generic.Dictionary<FillStyle, HatchStyle> s_hatches = new System.Collections.Generic.Dictionary<FillStyle, HatchStyle>
+        {
+            { FillStyle.Horizontal, HatchStyle.Horizontal }, { FillStyle.Vertical, HatchStyle.Vertical },
+            { FillStyle.UpwardDiagonal, HatchStyle.WideUpwardDiagonal }, { FillStyle.DownwardDiagonal, HatchStyle.WideDownwardDiagonal },
+            { FillStyle.Cross, HatchStyle.Cross }, { FillStyle.DiagonalCross, HatchStyle.DiagonalCross },
+            { FillStyle.LightGray, HatchStyle.Percent25 }, { FillStyle.Gray, HatchStyle.Percent50 }, { FillStyle.DarkGray, HatchStyle.Percent75 },
+        };
+
         /// <summary>The fill: none for Invisible, FillColor solid, or a hatch of FillColor on transparent.</summary>
         internal Brush CreateBrush()
         {
-            switch (m_fillStyle)
-            {
-                case FillStyle.Invisible:
-                    return null;
-                case FillStyle.Horizontal:
-                    return new HatchBrush(HatchStyle.Horizontal, m_fillColor, Color.Transparent);
-                case FillStyle.Vertical:
-                    return new HatchBrush(HatchStyle.Vertical, m_fillColor, Color.Transparent);
-                case FillStyle.UpwardDiagonal:
-                    return new HatchBrush(HatchStyle.WideUpwardDiagonal, m_fillColor, Color.Transparent);
-                case FillStyle.DownwardDiagonal:
-                    return new HatchBrush(HatchStyle.WideDownwardDiagonal, m_fillColor, Color.Transparent);
-                case FillStyle.Cross:
-                    return new HatchBrush(HatchStyle.Cross, m_fillColor, Color.Transparent);
-                case FillStyle.DiagonalCross:
-                    return new HatchBrush(HatchStyle.DiagonalCross, m_fillColor, Color.Transparent);
-                case FillStyle.LightGray:
-                    return new HatchBrush(HatchStyle.Percent25, m_fillColor, Color.Transparent);
-                case FillStyle.Gray:
-                    return new HatchBrush(HatchStyle.Percent50, m_fillColor, Color.Transparent);
-                case FillStyle.DarkGray:
-                    return new HatchBrush(HatchStyle.Percent75, m_fillColor, Color.Transparent);
-                default:
-                    return new SolidBrush(m_fillColor);
-            }
+            if (m_fillStyle == FillStyle.Invisible)
+                return null;
+            HatchStyle hatch;
+            if (s_hatches.TryGetValue(m_fillStyle, out hatch))
+                return new HatchBrush(hatch, m_fillColor, Color.Transparent);
+            return new SolidBrush(m_fillColor);
         }
 
         /// <summary>The point marker: a circle Size pixels across, filled and outlined, centred on (x, y).</summary>
