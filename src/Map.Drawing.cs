@@ -244,6 +244,7 @@ namespace MireVo
             }
         }
 
+        /// <summary>Each item with its label: a point's beside the marker, a line's or polygon's centred on a point inside it, as DrawLabel places it.</summary>
         private void DrawItems(Graphics g, MapShapes shapes)
         {
             foreach (DynamicLayer.Entry item in shapes.m_items)
@@ -253,6 +254,14 @@ namespace MireVo
                 {
                     PointF p = ToPixel(item.Shape.m_parts[0].m_coords[0].X, item.Shape.m_parts[0].m_coords[0].Y);
                     DrawText(g, item.Label, item.Font, p.X + item.Symbol.Size / 2f + 2, p.Y, false);
+                }
+                else if ((item.Shape.m_shapeType == ShapeType.Line || item.Shape.m_shapeType == ShapeType.Polygon) && !string.IsNullOrEmpty(item.Label))
+                {
+                    Geometry geometry = item.Shape.ToGeometry();
+                    if (geometry.IsEmpty)
+                        continue;
+                    PointF p = ToPixel(geometry.InteriorPoint.X, geometry.InteriorPoint.Y);
+                    DrawText(g, item.Label, item.Font, p.X, p.Y, true);
                 }
             }
         }

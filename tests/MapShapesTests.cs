@@ -170,6 +170,37 @@ namespace MireVo.Tests
             }
         }
 
+        [Fact]
+        public void StopAnimationInTheRefreshHandlerEndsTheEvents()
+        {
+            using (System.Windows.Forms.Form form = new System.Windows.Forms.Form())
+            {
+                MireVo.Windows.Map map = NewMap();
+                form.Controls.Add(map);
+                form.Show();
+                int count = 0;
+                map.RefreshAnimationLayer += (s, e) => { if (Interlocked.Increment(ref count) == 3) map.StopAnimation(); };
+                map.StartAnimation(20);
+                Pump(600);
+                Assert.Equal(3, count);
+            }
+        }
+
+        [Fact]
+        public void APolygonsLabelIsDrawnInsideIt()
+        {
+            MireVo.Windows.Map map = NewMap();
+            MapShape box = map.MapShapes.Add(Box(20, 20, 80, 80), "WWWW");
+            box.Symbol.FillColor = Color.Yellow;
+            int text = 0;
+            using (Bitmap bitmap = map.GetBitmap(100, 100))
+                for (int x = 25; x < 75; x++)
+                    for (int y = 25; y < 75; y++)
+                        if (bitmap.GetPixel(x, y).ToArgb() != Color.Yellow.ToArgb())
+                            text++;
+            Assert.True(text > 10, text + " text pixels");
+        }
+
         private static void Pump(int milliseconds)
         {
             DateTime end = DateTime.Now.AddMilliseconds(milliseconds);

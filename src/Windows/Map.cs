@@ -2672,12 +2672,13 @@ namespace    MireVo.Windows
         /// <summary>
         /// Runs on a thread-pool thread when raised by the System.Timers.Timer. It is also called
         /// directly by StartAnimation, with null arguments, to show the first frame at once. It
-        /// only flags the restart; the actual restart happens in DrawMap's finally block.
+        /// only flags the restart, and only while animation mode is on, so that a handler's
+        /// StopAnimation ends the events; the actual restart happens in DrawMap's finally block.
         /// </summary>
         private void OnAnimationTimer(Object source, System.Timers.ElapsedEventArgs e)
         {
             FireRefreshAnimationLayerEvent();
-            m_restartAnimationTimer = true;
+            m_restartAnimationTimer = m_animationMode;
             this.Invalidate();
         }
 
