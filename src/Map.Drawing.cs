@@ -175,7 +175,7 @@ namespace MireVo
             layer.PrepareDraw(this);
             if (layer.m_wmsLayer != null)
             {
-                using (Image image = layer.m_wmsLayer.GetMap(Extent, m_width, m_height))
+                using (Image image = layer.m_wmsLayer.GetMap(Extent, m_width, m_height, m_coordSystem))
                     g.DrawImage(image, new System.Drawing.Rectangle(0, 0, m_width, m_height));
                 return;
             }

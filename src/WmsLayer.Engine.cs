@@ -47,8 +47,11 @@ namespace MireVo
             m_styles.Add(style ?? string.Empty);
         }
 
-        /// <summary>The server's GetMap image (WMS 1.1.1, EPSG:4326, transparent PNG) of the extent at that pixel size.</summary>
-        internal System.Drawing.Image GetMap(Rectangle extent, int width, int height)
+        /// <summary>
+        /// The server's GetMap image (WMS 1.1.1, transparent PNG) of the extent at that pixel size, in
+        /// the coordinate system's EPSG code (EPSG:4326 when there is none).
+        /// </summary>
+        internal System.Drawing.Image GetMap(Rectangle extent, int width, int height, CoordSystem coordSystem)
         {
             CultureInfo ci = CultureInfo.InvariantCulture;
             StringBuilder url = new StringBuilder(m_serviceUrl);
@@ -56,8 +59,8 @@ namespace MireVo
                 url.Append('?');
             else if (!m_serviceUrl.EndsWith("?") && !m_serviceUrl.EndsWith("&"))
                 url.Append('&');
-            url.AppendFormat(ci, "SERVICE=WMS&VERSION=1.1.1&REQUEST=GetMap&SRS=EPSG:4326&BBOX={0:R},{1:R},{2:R},{3:R}",
-                extent.MinX, extent.MinY, extent.MaxX, extent.MaxY);
+            url.AppendFormat(ci, "SERVICE=WMS&VERSION=1.1.1&REQUEST=GetMap&SRS=EPSG:{4}&BBOX={0:R},{1:R},{2:R},{3:R}",
+                extent.MinX, extent.MinY, extent.MaxX, extent.MaxY, coordSystem == null ? 4326 : (int)coordSystem.m_code);
             url.AppendFormat(ci, "&WIDTH={0}&HEIGHT={1}&FORMAT=image/png&TRANSPARENT=TRUE", width, height);
             url.Append("&LAYERS=" + Uri.EscapeDataString(LayerNames) + "&STYLES=" + Uri.EscapeDataString(string.Join(",", m_styles)));
 

@@ -68,11 +68,29 @@ namespace MireVo.Tests
         }
 
         [Fact]
+        public void WmsLayerOnAWebMercatorMapAsksForTheMapsSystem()
+        {
+            Windows.Map map = DrawingTests.NewMap();
+            map.BackColor = Color.White;
+            CoordSystem mercator = new CoordSystem((CoordSystemCode)3857);
+            map.CoordinateSystem = mercator;
+            map.Extent = new Rectangle(-800000, 5300000, 4100000, -400000);
+            WmsLayer wms = new WmsLayer(MapServ);
+            wms.AddLayer("polygons");
+            map.AddLayer(wms);
+            Bitmap bmp = map.GetBitmap(200, 200);
+            // Inside the West box, then in the North polygon's hole.
+            Point west = map.FromMapPoint(mercator.FromWgs84(5, 5)), hole = map.FromMapPoint(mercator.FromWgs84(15, 30));
+            Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), bmp.GetPixel((int)west.X, (int)west.Y).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bmp.GetPixel((int)hole.X, (int)hole.Y).ToArgb());
+        }
+
+        [Fact]
         public void GetMapAsksForTheLayersStyle()
         {
             WmsLayer wms = new WmsLayer(MapServ);
             wms.AddLayer("polygons", "blue");
-            using (Bitmap image = (Bitmap)wms.GetMap(new Rectangle(0, 10, 10, 0), 10, 10))
+            using (Bitmap image = (Bitmap)wms.GetMap(new Rectangle(0, 10, 10, 0), 10, 10, null))
                 Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), image.GetPixel(5, 5).ToArgb());
         }
 
@@ -81,7 +99,7 @@ namespace MireVo.Tests
         {
             WmsLayer wms = new WmsLayer(MapServ);
             wms.AddLayer("nothing");
-            Assert.Contains("LayerNotDefined", Assert.Throws<Exception>(() => wms.GetMap(new Rectangle(0, 10, 10, 0), 10, 10)).Message);
+            Assert.Contains("LayerNotDefined", Assert.Throws<Exception>(() => wms.GetMap(new Rectangle(0, 10, 10, 0), 10, 10, null)).Message);
         }
     }
 }
