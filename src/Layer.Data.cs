@@ -9,15 +9,17 @@ namespace MireVo
 {
     public partial class Layer
     {
-        /// <summary>The extent (in the layer's coordinate system) whose rows a database layer holds.</summary>
+        /// <summary>The extent (in the layer's coordinate system) whose rows a database layer draws.</summary>
         private Envelope m_readEnvelope;
+        /// <summary>The shapes of the rows in that extent, which the map draws.</summary>
+        private List<Shape> m_viewShapes;
 
         /// <summary>
         /// A layer over a database layer's table, named after the table: its shape type and
-        /// coordinate system from the table, and the rows in the map's view (all of them while
-        /// the map has no extent set).
+        /// coordinate system from the table, and all its rows, which give the layer's extent and
+        /// which the searches search. Drawing reads the view's rows (PrepareDraw).
         /// </summary>
-        internal static Layer FromDatabase(SpatialDatabaseLayer dbLayer, Map map)
+        internal static Layer FromDatabase(SpatialDatabaseLayer dbLayer)
         {
             dbLayer.Init();
             Layer layer = new Layer();
@@ -25,33 +27,37 @@ namespace MireVo
             layer.m_name = dbLayer.m_tableName;
             layer.m_coordSystem = dbLayer.CoordinateSystem;
             layer.SetType(ToLayerType(dbLayer.ShapeType));
-            // A map that shows its layers in full reads all rows first.
-            if (map.ExtentSet)
-                layer.PrepareDraw(map);
-            else
-                layer.ReadRows(null);
+            layer.m_table = new DataTable(layer.m_name);
+            layer.m_shapes = layer.ReadRows(null, layer.m_table);
             return layer;
         }
 
-        /// <summary>Called before the layer is drawn in the map's view, so a database layer can read the view's rows.</summary>
-        internal void PrepareDraw(Map map)
+        /// <summary>
+        /// The shapes to draw in the map's view: a database layer's rows in the view, read again
+        /// when the view has moved; another layer's all.
+        /// </summary>
+        internal List<Shape> PrepareDraw(Map map)
         {
             if (m_dbLayer == null)
-                return;
+                return m_shapes;
             Rectangle extent = map.Extent;
             if (map.CoordinateSystem != null && m_coordSystem != null)
                 extent = m_coordSystem.TransformRectangle(map.CoordinateSystem, extent);
             Envelope env = new Envelope(extent.MinX, extent.MaxX, extent.MinY, extent.MaxY);
             if (m_readEnvelope == null || !env.Equals(m_readEnvelope))
-                ReadRows(env);
+            {
+                m_viewShapes = ReadRows(env, null);
+                m_readEnvelope = env;
+            }
+            return m_viewShapes;
         }
 
         /// <summary>
         /// Reads the rows whose shapes meet the envelope (null: all rows): each shape from the
-        /// spatial column by its type (WKB, shapefile record or the X/Y columns) and the header's
-        /// other columns as the layer's fields.
+        /// spatial column by its type (WKB, shapefile record or the X/Y columns), and, when a table
+        /// is given, the header's other columns into it as the layer's fields.
         /// </summary>
-        private unsafe void ReadRows(Envelope env)
+        private unsafe List<Shape> ReadRows(Envelope env, DataTable table)
         {
             SExtent ext = new SExtent();
             if (env != null)
@@ -68,13 +74,13 @@ namespace MireVo
             if (columns->spatialIndex >= 0)
                 spatialIndex = columns->spatialIndex;
             List<string> names = new List<string>();
-            DataTable table = new DataTable(m_name);
             foreach (DataColumn column in header.Columns)
             {
                 if (column.Ordinal == columns->spatialIndex)
                     continue;
                 names.Add(column.ColumnName);
-                table.Columns.Add(column.ColumnName, dt.Columns[column.ColumnName].DataType);
+                if (table != null)
+                    table.Columns.Add(column.ColumnName, dt.Columns[column.ColumnName].DataType);
             }
             List<Shape> shapes = new List<Shape>();
             foreach (DataRow row in dt.Rows)
@@ -93,11 +99,10 @@ namespace MireVo
                     shape = ReadShape(row[spatialIndex], columns->type);
                 }
                 shapes.Add(shape);
-                table.Rows.Add(names.ConvertAll(name => row[name]).ToArray());
+                if (table != null)
+                    table.Rows.Add(names.ConvertAll(name => row[name]).ToArray());
             }
-            m_shapes = shapes;
-            m_table = table;
-            m_readEnvelope = env;
+            return shapes;
         }
 
         /// <summary>A shape from a spatial column's bytes: a shapefile record (SHAPE) or WKB.</summary>

@@ -6,12 +6,6 @@ namespace MireVo
 {
     internal partial class Map
     {
-        /// <summary>Whether the view was set; until then the map shows its layers in full.</summary>
-        internal bool ExtentSet
-        {
-            get { return m_extentSet; }
-        }
-
         /// <summary>A point layer over a DataTable in memory whose X and Y columns give the points.</summary>
         public Layer AddPointDataLayer(DataTable dataTable, string xField, string yField)
         {

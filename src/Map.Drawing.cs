@@ -172,14 +172,13 @@ namespace MireVo
 
         private void DrawLayer(Graphics g, Layer layer)
         {
-            layer.PrepareDraw(this);
             if (layer.m_wmsLayer != null)
             {
                 using (Image image = layer.m_wmsLayer.GetMap(Extent, m_width, m_height, m_coordSystem))
                     g.DrawImage(image, new System.Drawing.Rectangle(0, 0, m_width, m_height));
                 return;
             }
-            foreach (Shape shape in layer.m_shapes)
+            foreach (Shape shape in layer.PrepareDraw(this))
                 DrawShape(g, ProjectForView(layer, shape), layer.m_symbol);
         }
 

@@ -97,7 +97,7 @@ namespace MireVo
             else if (layerSource is WmsLayer)
                 layer = Layer.FromWms((WmsLayer)layerSource);
             else if (layerSource is SpatialDatabaseLayer)
-                layer = Layer.FromDatabase((SpatialDatabaseLayer)layerSource, this);
+                layer = Layer.FromDatabase((SpatialDatabaseLayer)layerSource);
             else
                 throw new ArgumentException("The layer source is not a shapefile path, a WmsLayer or a database layer.");
             return Add(layer);

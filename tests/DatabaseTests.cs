@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Drawing;
@@ -75,8 +76,28 @@ namespace MireVo.Tests
             Layer layer = map.AddLayer(db, null);
             Assert.Equal(new[] { "Beta", "Gamma", "Delta" }, Names(layer));
             map.Extent = mercator.TransformRectangle(CoordSystem.WGS1984, new Rectangle(0, 10, 10, 0));
-            layer.PrepareDraw(map);
-            Assert.Equal(new[] { "Delta" }, Names(layer));
+            Assert.Equal(6, Assert.Single(layer.PrepareDraw(map)).Extent.Left);
+        }
+
+        [Fact]
+        public void AfterTheViewReadsItsRowsTheWholeTableStaysInExtentAndSearches()
+        {
+            Layer layer = Add(new PostgreSqlLayer("Npgsql", Pg, "polygons", "geom") { FieldList = "name" }, out Windows.Map map);
+            map.Extent = new Rectangle(0, 14, 14, 0);
+            map.GetBitmap(200, 200);
+            Rectangle full = map.FullExtent;
+            Assert.Equal(new[] { 0.0, 40, 30, 0 }, new[] { full.Left, full.Top, full.Right, full.Bottom });
+            map.ZoomFull();
+            layer.Symbol.FillColor = Color.Magenta;
+            Point east = map.FromMapPoint(new Point(25, 5));
+            Assert.Equal(Color.Magenta.ToArgb(), map.GetBitmap(200, 200).GetPixel((int)east.X, (int)east.Y).ToArgb());
+            map.Extent = new Rectangle(0, 14, 14, 0);
+            map.GetBitmap(200, 200);
+            Recordset found = layer.SearchShape(new Rectangle(0, 50, 50, 0), SearchMethod.Intersect);
+            List<string> names = new List<string>();
+            for (; !found.EOF; found.MoveNext())
+                names.Add((string)found.FieldValue(0));
+            Assert.Equal(new[] { "West", "East", "North" }, names);
         }
 
         [Fact]
