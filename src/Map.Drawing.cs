@@ -259,7 +259,8 @@ namespace MireVo
                     Geometry geometry = item.Shape.ToGeometry();
                     if (geometry.IsEmpty)
                         continue;
-                    PointF p = ToPixel(geometry.InteriorPoint.X, geometry.InteriorPoint.Y);
+                    Coordinate c = geometry.InteriorPoint.Coordinate;
+                    PointF p = ToPixel(c.X, c.Y);
                     DrawText(g, item.Label, item.Font, p.X, p.Y, true);
                 }
             }
