@@ -117,8 +117,9 @@ namespace MireVo
                 // Only when a layer was created is it removed from the temporary map before that
                 // map is disposed.
                 map.RemoveAllLayers();
-                map.Dispose();
             }
+            if (map != null)
+                map.Dispose();
             return layer;
         }
         

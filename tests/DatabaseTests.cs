@@ -77,6 +77,10 @@ namespace MireVo.Tests
             Assert.Equal(new[] { "Beta", "Gamma", "Delta" }, Names(layer));
             map.Extent = mercator.TransformRectangle(CoordSystem.WGS1984, new Rectangle(0, 10, 10, 0));
             Assert.Equal(6, Assert.Single(layer.PrepareDraw(map)).Extent.Left);
+            db.FilterExpression = "code = 100 OR code = 300";
+            Assert.Equal(5, Assert.Single(map.AddLayer(db, null).PrepareDraw(map)).Extent.Left);
+            db.FilterExpression = "";
+            Assert.Equal(2, map.AddLayer(db, null).PrepareDraw(map).Count);
         }
 
         [Fact]

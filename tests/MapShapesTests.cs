@@ -157,11 +157,18 @@ namespace MireVo.Tests
                 form.Controls.Add(map);
                 form.Show();
                 int count = 0;
-                map.RefreshAnimationLayer += (s, e) => Interlocked.Increment(ref count);
+                int otherThreads = 0;
+                map.RefreshAnimationLayer += (s, e) =>
+                {
+                    Interlocked.Increment(ref count);
+                    if (map.InvokeRequired)
+                        Interlocked.Increment(ref otherThreads);
+                };
                 map.StartAnimation(50);
                 Assert.Equal(1, count);
                 Pump(600);
                 Assert.True(count >= 3, "raised " + count + " times");
+                Assert.Equal(0, otherThreads);
                 map.StopAnimation();
                 Pump(100);
                 int stopped = count;

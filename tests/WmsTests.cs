@@ -34,8 +34,19 @@ namespace MireVo.Tests
         [Fact]
         public void VersionOneOneReadsTheLatLonBoundingBox()
         {
-            Rectangle extent = new WmsCapabilities(MapServ + "VERSION=1.1.1&").Layers[1].GeoExtent;
-            Assert.Equal(new[] { 0.0, 45, 30, -5 }, new[] { extent.Left, extent.Top, extent.Right, extent.Bottom });
+            foreach (string url in new[] { MapServ + "VERSION=1.1.1&", MapServ + "VERSION=1.1.1" })
+            {
+                Rectangle extent = new WmsCapabilities(url).Layers[1].GeoExtent;
+                Assert.Equal(new[] { 0.0, 45, 30, -5 }, new[] { extent.Left, extent.Top, extent.Right, extent.Bottom });
+            }
+        }
+
+        [Fact]
+        public void AServiceWithoutGetFeatureInfoListsItsLayers()
+        {
+            WmsCapabilities caps = new WmsCapabilities(Server + "getmap-only.xml?");
+            Assert.Equal(string.Empty, caps.FeatureInfoUrl);
+            Assert.Equal("polygons", Assert.Single(caps.Layers).Name);
         }
 
         [Theory]

@@ -214,13 +214,13 @@ namespace MireVo.Data
                             }
 
                             // insert
-                            strList += colDt.ColumnName;
-                            strParamList += string.Format("{0}key{1}", this.GetParamPrefix(), i);
-                            if (j < primaryKey.Length - 1)
+                            if (strList.Length > 0)
                             {
                                 strList += ",";
                                 strParamList += ",";
                             }
+                            strList += colDt.ColumnName;
+                            strParamList += string.Format("{0}key{1}", this.GetParamPrefix(), i);
                             
                             // Oracle을 사용하기 위해 아래 과정 처리함
                             var paramkey = cmd.CreateParameter();

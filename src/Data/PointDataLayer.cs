@@ -143,17 +143,19 @@ namespace MireVo.Data
             sb.Append(m_tableName);
             sb.Append(" (");
 
+            int start = sb.Length;
             for (i = 0; i < dt.Columns.Count; i++)
             {
                 if (IsOutputColumn(dt, i))
                     continue;
 
-                sb.Append(dt.Columns[i].ColumnName);
-                if (i < dt.Columns.Count - 1)
+                if (sb.Length > start)
                     sb.Append(",");
+                sb.Append(dt.Columns[i].ColumnName);
             }
 
             sb.Append(") VALUES (");
+            start = sb.Length;
             for (i = 0; i < dt.Columns.Count; i++)
             {
                 if (IsOutputColumn(dt, i))
@@ -163,9 +165,9 @@ namespace MireVo.Data
                 // parameters added above.
                 string p = (m_isOleDb) ? "?" : GetParam("p", i);
 
-                sb.Append(p);
-                if (i < dt.Columns.Count - 1)
+                if (sb.Length > start)
                     sb.Append(",");
+                sb.Append(p);
             }
             sb.Append(")");
 
@@ -250,17 +252,18 @@ namespace MireVo.Data
             sb.Append(" SET ");
 
             int i;
+            int start = sb.Length;
             for (i = 0; i < dt.Columns.Count; i++)
             {
                 if (IsOutputColumn(dt, i))
                     continue;
 
+                if (sb.Length > start)
+                    sb.Append(",");
                 sb.Append(dt.Columns[i].ColumnName);
                 sb.Append(" = ");
                 string p = (m_isOleDb) ? "?" : GetParam("p", i);
                 sb.Append(p);
-                if (i < dt.Columns.Count - 1)
-                    sb.Append(",");
             }
 
             sb.Append(" WHERE ");

@@ -129,13 +129,13 @@ namespace MireVo.Data
                     sb.Append(spatialFilterCode);
                 }
 
-                if (this.m_optWhere != null)
+                if (!string.IsNullOrEmpty(this.m_optWhere))
                 {
                     if (spatialFilterCode != null)
                     {
                         sb.Append(" AND ");
                     }
-                    sb.Append(this.m_optWhere);
+                    sb.Append("(" + this.m_optWhere + ")");
                 }
 
             }
@@ -149,7 +149,7 @@ namespace MireVo.Data
                 {
                     sb.Append(" WHERE ");
                 }
-                sb.Append(attributeFilter);
+                sb.Append("(" + attributeFilter + ")");
             }
 
 #if DEBUG
@@ -682,6 +682,7 @@ namespace MireVo.Data
                 case "System.UInt16": return DbType.UInt16;
                 case "System.Int16": return DbType.Int16;
                 case "System.SByte": return DbType.SByte;
+                case "System.Byte": return DbType.Byte;
                 case "System.Object": return DbType.Object;
                 case "System.Guid": return DbType.Guid;
                 case "System.Double": return DbType.Double;
@@ -701,11 +702,8 @@ namespace MireVo.Data
             {
                 // release managed resource.
             }
-            else
-            {
-                // release unmanaged resource.
-                this.FreeColumns();
-            }
+            // release unmanaged resource, on both paths.
+            this.FreeColumns();
         }
     }
 }

@@ -129,10 +129,12 @@ namespace MireVo.Web
 			m_featureInfoUrl  = string.Empty;
 			m_layers          = new List<WmsLayerInfo>();
 
-			// Appends the request parameters, adding "?" only when the url has no query yet; a url
-			// already ending in a parameter gets no "&" before them.
+			// Appends the request parameters, after "?" when the url has no query yet, or after "&"
+			// when its query ends in a parameter.
 			if (url.IndexOf("?") < 0)
 				url += "?";
+			else if (!url.EndsWith("?") && !url.EndsWith("&"))
+				url += "&";
 
 			url += "SERVICE=WMS&REQUEST=GetCapabilities";
 
@@ -210,17 +212,16 @@ namespace MireVo.Web
 
 			Elem elem2 = null;
 			caps.Element(ref elem2, "Request/GetFeatureInfo/DCPType/HTTP/Get/OnlineResource");
-			// Layers are parsed only when GetFeatureInfo is present; without it the layer list
-			// stays empty.
+			// GetFeatureInfo is optional: without it the feature info url stays empty.
 			if (elem2.node != null)
 			{
 				url = elem2.AttrText("xlink:href");
 				if (url != null)
         				m_featureInfoUrl = url;
-
-				var layerCaps = new Elem(caps);
-				ParseLayers(layerCaps, null);
 			}
+
+			var layerCaps = new Elem(caps);
+			ParseLayers(layerCaps, null);
 		}
 
 		/// <summary>

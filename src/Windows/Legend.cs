@@ -44,9 +44,9 @@ namespace MireVo.Windows
             m_all = false;
             m_map = null;
 
-            m_populateTimer = new System.Windows.Forms.Timer();
             // The timer keeps running for the life of the control and polls for a pending map
-            // every 50 ms.
+            // every 50 ms; components disposes it with the control.
+            m_populateTimer = new System.Windows.Forms.Timer(components);
             m_populateTimer.Interval = 50;        //we use timers to give time for the control to initialize
             m_populateTimer.Tick += new EventHandler(OnPolulateTimer);
             m_populateTimer.Enabled = true;
@@ -82,13 +82,12 @@ namespace MireVo.Windows
                                 if(strDesc.Length == 0)
                                     strDesc = strLayerDesc;
                                 m_legend.Add(strDesc, layer.LayerType, f.Symbol);
-                                // Only the last listed feature decides this flag, so an earlier
-                                // scale-based feature is overridden by a later one that is not.
-                                bHasScaleBasedFeature = f.IsScaleBased;
+                                // Any listed scale-based feature sets this flag.
+                                bHasScaleBasedFeature |= f.IsScaleBased;
                             }
                         }
                         // Adds a separate entry for the layer's own symbol when it uses the
-                        // default symbol and no scale-based feature was listed last.
+                        // default symbol and no scale-based feature was listed.
                         if(layer.UseDefaultSymbol && !bHasScaleBasedFeature)
                             Add(strLayerDesc, layer.LayerType, layer.Symbol);
                     }

@@ -443,6 +443,7 @@ namespace    MireVo.Windows
             m_animationTimer.AutoReset = false;
             m_animationTimer.Interval = 2000;
             m_animationTimer.Elapsed += new System.Timers.ElapsedEventHandler(OnAnimationTimer);
+            m_animationTimer.SynchronizingObject = this;
             m_restartAnimationTimer = false;
             m_animationMode = false;
 
@@ -793,7 +794,7 @@ namespace    MireVo.Windows
         /// </summary>
         [
         Category("Appearance"),
-        DefaultValue(BorderStyle.None),
+        DefaultValue(BorderStyle.Fixed3D),
         Description("Specifies the style of the border.")
         ]
         public BorderStyle BorderStyle
@@ -1271,7 +1272,7 @@ namespace    MireVo.Windows
             m_animationTimer.Stop();
             if (interval >= 0)
             {	
-                m_animationTimer.Interval = interval;
+                m_animationTimer.Interval = Math.Max(interval, 1);
                 m_animationMode = true;
                 // Shows the first frame immediately rather than after one full interval.
                 OnAnimationTimer(null, null);
@@ -1397,7 +1398,8 @@ namespace    MireVo.Windows
             {
                 System.Drawing.Color backGroundColor = BackColor; 
                 System.Drawing.Rectangle clientRectangle = ClientRectangle; 
-                e.Graphics.FillRectangle(new System.Drawing.SolidBrush(backGroundColor) , clientRectangle) ;
+                using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(backGroundColor))
+                    e.Graphics.FillRectangle(brush, clientRectangle) ;
                 return;
             }            
 
@@ -1682,8 +1684,7 @@ namespace    MireVo.Windows
         /// </param>
         protected override void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing)
         {
-            // Only the underlying map is released here. The buffer map and timers are left to the
-            // rest of disposal.
+            // Releases the underlying map, the buffer map and both timers.
             if(disposing)
             {
                 if (this.m_map != null)
@@ -1691,6 +1692,13 @@ namespace    MireVo.Windows
                     this.m_map.Dispose();
                     this.m_map = null;
                 }
+                if (this.m_mapBuffer != null)
+                {
+                    this.m_mapBuffer.Dispose();
+                    this.m_mapBuffer = null;
+                }
+                m_animationTimer.Dispose();
+                m_repaintTimer.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -1771,7 +1779,8 @@ namespace    MireVo.Windows
             {
                 System.Drawing.Color backGroundColor = BackColor; 
                 System.Drawing.Rectangle clientRectangle = ClientRectangle; 
-                g.FillRectangle(new System.Drawing.SolidBrush(backGroundColor) , clientRectangle) ;
+                using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(backGroundColor))
+                    g.FillRectangle(brush, clientRectangle) ;
                 m_firstTimeDraw = false ;
             }
 
@@ -2670,7 +2679,8 @@ namespace    MireVo.Windows
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread when raised by the System.Timers.Timer. It is also called
+        /// Runs on the control's thread when raised by the System.Timers.Timer, through its
+        /// SynchronizingObject (on a thread-pool thread while the control has no handle). It is also called
         /// directly by StartAnimation, with null arguments, to show the first frame at once. It
         /// only flags the restart, and only while animation mode is on, so that a handler's
         /// StopAnimation ends the events; the actual restart happens in DrawMap's finally block.
@@ -2683,7 +2693,7 @@ namespace    MireVo.Windows
         }
 
         /// <summary>
-        /// Handler exceptions are swallowed here so they cannot escape on the timer thread.
+        /// Handler exceptions are swallowed here so they cannot escape from the timer's event.
         /// </summary>
         private void FireRefreshAnimationLayerEvent()
         {
