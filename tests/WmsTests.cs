@@ -29,6 +29,10 @@ namespace MireVo.Tests
             // The points layer has no box of its own: it takes the map's, through its group.
             Rectangle inherited = caps.Layers[2].GeoExtent;
             Assert.Equal(new[] { -10.0, 50, 40, -10 }, new[] { inherited.Left, inherited.Top, inherited.Right, inherited.Bottom });
+            // A service that offers GetMap but no GetFeatureInfo still lists its layers.
+            WmsCapabilities getMapOnly = new WmsCapabilities(Server + "getmap-only.xml?");
+            Assert.Equal(string.Empty, getMapOnly.FeatureInfoUrl);
+            Assert.Equal("polygons", Assert.Single(getMapOnly.Layers).Name);
         }
 
         [Fact]
@@ -39,14 +43,6 @@ namespace MireVo.Tests
                 Rectangle extent = new WmsCapabilities(url).Layers[1].GeoExtent;
                 Assert.Equal(new[] { 0.0, 45, 30, -5 }, new[] { extent.Left, extent.Top, extent.Right, extent.Bottom });
             }
-        }
-
-        [Fact]
-        public void AServiceWithoutGetFeatureInfoListsItsLayers()
-        {
-            WmsCapabilities caps = new WmsCapabilities(Server + "getmap-only.xml?");
-            Assert.Equal(string.Empty, caps.FeatureInfoUrl);
-            Assert.Equal("polygons", Assert.Single(caps.Layers).Name);
         }
 
         [Theory]
