@@ -8,8 +8,7 @@ internal class Bstr : IDisposable
     {
         // The field is set to zero first, so it stays zero if the conversion throws.
         this.m_bstr = IntPtr.Zero;
-        IntPtr ptr = Module1.ConvertToBSTR(value);
-        this.m_bstr = ptr;
+        this.m_bstr = Module1.ConvertToBSTR(value);
     }
 
     private void ReleaseOnDispose()

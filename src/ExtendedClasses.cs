@@ -164,7 +164,7 @@ namespace MireVo
                 return false;
             }
             // Enumeration continues only while the recordset has not reached EOF.
-            return m_rs.EOF == false;
+            return !m_rs.EOF;
         }
         public override Object Current 
         {

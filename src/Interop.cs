@@ -48,7 +48,7 @@ internal struct tagVARIANT
 
 /// <summary>A slot that holds a GCHandle of a DataTable (Module1.GetDataTable, FreeDataTable).</summary>
 [StructLayout(LayoutKind.Sequential)]
-internal struct ac
+internal struct DataTableHandle
 {
 	public long handle;
 }
@@ -69,7 +69,7 @@ internal enum EShapeFieldType
 [StructLayout(LayoutKind.Sequential)]
 internal struct DataTableAdapter
 {
-	public ac table;
+	public DataTableHandle table;
 	public int xIndex;
 	public int yIndex;
 	public int spatialIndex;

@@ -40,7 +40,6 @@ internal class MapEnv
 		IWebFormsDocumentService dsvc = serviceProvider.GetService(typeof(IWebFormsDocumentService)) as IWebFormsDocumentService;
 		if(dsvc != null)
 		{
-			string listItemUrl = dsvc.DocumentUrl;
 			string appUrl = (new Uri(dsvc.DocumentUrl)).AbsolutePath;
 			int pathEnd = appUrl.LastIndexOf("/");
 			return appUrl.Substring(0, pathEnd);
@@ -59,7 +58,6 @@ internal class MapEnv
 		IWebFormsDocumentService dsvc = site.GetService(typeof(IWebFormsDocumentService)) as IWebFormsDocumentService;
 		if(dsvc != null)
 		{
-			string listItemUrl = dsvc.DocumentUrl;
 			string appUrl = (new Uri(dsvc.DocumentUrl)).AbsolutePath;
 			int pathEnd = appUrl.LastIndexOf("/");
 			return appUrl.Substring(0, pathEnd);
@@ -92,16 +90,16 @@ internal class MapEnv
 	{
 	}
 
-	internal static string GetMapClientScript(string script)
+	internal static string GetMapClientScript(string resourceName)
 	{
 		StreamReader reader = null;
-		string strError = null;
+		string script = null;
 		try
 		{
 			// The name must be the full manifest resource name. If the resource is missing or
 			// cannot be read, the error is swallowed and null is returned.
-			reader = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(script));
-			strError = reader.ReadToEnd();
+			reader = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName));
+			script = reader.ReadToEnd();
 
 		}
 		catch
@@ -111,7 +109,7 @@ internal class MapEnv
 		{ 
 			if(reader != null) { reader.Close(); }
 		}
-		return strError;
+		return script;
 	}
 
 	internal static void RegisterClientScript(System.Web.UI.Page page, string scriptFileName, Type objtype)

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-	public static unsafe void delete(void* block)
+	public static unsafe void FreeBlock(void* block)
 	{
 		Marshal.FreeHGlobal(new IntPtr(block));
 	}
@@ -83,8 +83,8 @@ internal partial class Module1
 	{
 		if (adapter != null)
 		{
-			fa(adapter);
-			delete((void*)adapter);
+			ReleaseAdapterTable(adapter);
+			FreeBlock(adapter);
 		}
 	}
 
@@ -117,7 +117,7 @@ internal partial class Module1
 	/// <summary>
 	/// Releases what the adapter holds: the handle of its DataTable, when it has one.
 	/// </summary>
-	internal static unsafe void fa(DataTableAdapter* adapter)
+	internal static unsafe void ReleaseAdapterTable(DataTableAdapter* adapter)
 	{
 		if (adapter->table.handle != 0L)
 		{
@@ -126,22 +126,20 @@ internal partial class Module1
 	}
 
 	[System.Diagnostics.DebuggerStepThroughAttribute()]
-	internal static unsafe void FreeDataTable(ac* handle)
+	internal static unsafe void FreeDataTable(DataTableHandle* handle)
 	{
-		IntPtr ptr = new IntPtr(*(long*)handle);
-		GCHandle gcHandle = (GCHandle)ptr;
+		GCHandle gcHandle = (GCHandle)new IntPtr(handle->handle);
 		gcHandle.Free();
-		*(long*)handle = 0L;
+		handle->handle = 0L;
 	}
 
 	/// <summary>
 	/// Reads the same slot that FreeDataTable clears. After it has been zeroed, the cast from a
 	/// zero IntPtr to GCHandle throws.
 	/// </summary>
-	internal static unsafe System.Data.DataTable GetDataTable(ac* handle)
+	internal static unsafe System.Data.DataTable GetDataTable(DataTableHandle* handle)
 	{
-		IntPtr ptr = new IntPtr(*(long*)handle);
-		GCHandle gcHandle = (GCHandle)ptr;
+		GCHandle gcHandle = (GCHandle)new IntPtr(handle->handle);
 		return (System.Data.DataTable)gcHandle.Target;
 	}
 
@@ -165,8 +163,7 @@ internal partial class Module1
 			}
 			else
 			{
-				IntPtr ptr = new IntPtr((void*)bstr);
-				result = Marshal.PtrToStringBSTR(ptr);
+				result = Marshal.PtrToStringBSTR(new IntPtr(bstr));
 			}
 		}
 		finally
@@ -206,8 +203,7 @@ internal partial class Module1
 		object result = null;
 		try
 		{
-			IntPtr ptr = new IntPtr((void*)var);
-			result = Marshal.GetObjectForNativeVariant(ptr);
+			result = Marshal.GetObjectForNativeVariant(new IntPtr(var));
 		}
 		finally
 		{
@@ -222,8 +218,7 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ConvertToVARIANT(object mobj, tagVARIANT* var)
 	{
-		IntPtr ptr = new IntPtr((void*)var);
-		Marshal.GetNativeVariantForObject(mobj, ptr);
+		Marshal.GetNativeVariantForObject(mobj, new IntPtr(var));
 	}
 
 	internal static unsafe void FreeVARIANT(tagVARIANT* var)

@@ -26,18 +26,12 @@ namespace MireVo {
         private String metersString;
 
         public ScaleBar() {
-            Symbol m_symbol1;
-            Font m_font1;
-
             // Defaults are a size 1 symbol with white fill, a font of size 12, hidden, imperial
             // units, bottom right position and a maximum width of 0.
-            m_symbol1 = new Symbol();
-            m_symbol = m_symbol1;
+            m_symbol = new Symbol();
             m_symbol.Size = 1;
-            System.Drawing.Color tmpObj5 = System.Drawing.Color.White;
-            m_symbol.FillColor = tmpObj5;
-            m_font1 = new Font();
-            m_font = m_font1;
+            m_symbol.FillColor = System.Drawing.Color.White;
+            m_font = new Font();
             m_font.Size = 12;
             m_isVisible = false;
             m_units = UnitSystem.Imperial;
@@ -167,18 +161,18 @@ namespace MireVo {
             feetString = br.ReadString();
             metersString = br.ReadString();            
         }
-        internal void Write(BinaryWriter br) {
-            m_symbol.Write(br);
-            m_font.Write(br);
-            br.Write(m_isVisible);
-            br.Write((byte)m_units);
-            br.Write((byte)m_position);
-            br.Write(m_maxWidth);
+        internal void Write(BinaryWriter bw) {
+            m_symbol.Write(bw);
+            m_font.Write(bw);
+            bw.Write(m_isVisible);
+            bw.Write((byte)m_units);
+            bw.Write((byte)m_position);
+            bw.Write(m_maxWidth);
 
-            br.Write(milesString);
-            br.Write(kilometersString);
-            br.Write(feetString);
-            br.Write(metersString);
+            bw.Write(milesString);
+            bw.Write(kilometersString);
+            bw.Write(feetString);
+            bw.Write(metersString);
         }
     }
 }

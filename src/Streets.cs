@@ -243,7 +243,7 @@ namespace MireVo
 	        m_nIndex = m_nIndex + 1;
             // The count is read again on every step. With zero segments the first call returns
             // false.
-            return (m_nIndex < m_route.SegmentCount ? 1 : 0)!=0;
+            return m_nIndex < m_route.SegmentCount;
         }
 
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
@@ -256,8 +256,7 @@ namespace MireVo
                 // Before the first MoveNext an error string is returned instead of a Segment.
                 if (nIndex < 0)
                     return "Error: Invalid Operation";
-                int nItem = nIndex;
-                return new Segment(m_route, nItem);
+                return new Segment(m_route, nIndex);
             }
         }
     }
@@ -317,7 +316,7 @@ namespace MireVo
 	        m_nIndex = m_nIndex + 1;
             // True while the index is below the current street count. With zero streets the first
             // call returns false.
-            return (m_nIndex < m_route.StreetCount ? 1 : 0)!=0;
+            return m_nIndex < m_route.StreetCount;
         }
 
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
@@ -330,8 +329,7 @@ namespace MireVo
                 // Before the first MoveNext an error string is returned instead of a Street.
                 if (nIndex < 0)
                     return "Error: Invalid Operation";
-                int nItem = nIndex;
-                return new Street(m_route, nItem);
+                return new Street(m_route, nIndex);
             }
         }
     }

@@ -177,9 +177,8 @@ namespace MireVo
 		/// </summary>
 		internal void Read(BinaryReader br, int ver)
 		{
-			int num = br.ReadInt32();
-			byte[] val = br.ReadBytes(num);
-			ShapeData = val;
+			int byteCount = br.ReadInt32();
+			ShapeData = br.ReadBytes(byteCount);
 		}
 	}
 
@@ -209,23 +208,23 @@ namespace MireVo
 	public class Field
 	{
 		private MireVo.Recordset m_rs;
-		private int m_field;
+		private int m_fieldIndex;
 
 		/// <summary>
 		/// Stores only the recordset and column index. Name, Type and Value are fetched on every
 		/// access, so they follow the recordset's current record.
 		/// </summary>
-		internal Field(MireVo.Recordset rs, int field)
+		internal Field(MireVo.Recordset rs, int fieldIndex)
 		{
 			m_rs = rs;
-			m_field = field;
+			m_fieldIndex = fieldIndex;
 		}
 
 		public string Name
 		{
 			get
 			{
-				return m_rs.FieldName(m_field);
+				return m_rs.FieldName(m_fieldIndex);
 			}
 		}
 
@@ -233,7 +232,7 @@ namespace MireVo
 		{
 			get
 			{
-				return m_rs.FieldType(m_field);
+				return m_rs.FieldType(m_fieldIndex);
 			}
 		}
 
@@ -241,13 +240,13 @@ namespace MireVo
 		{
 			get
 			{
-				return m_rs.FieldValue(m_field);
+				return m_rs.FieldValue(m_fieldIndex);
 			}
 		}
 
 		public override string ToString()
 		{
-			return m_rs.FieldValue(m_field).ToString();
+			return m_rs.FieldValue(m_fieldIndex).ToString();
 		}
 	}
 
@@ -321,8 +320,7 @@ namespace MireVo
 			// Once past the last field, this keeps returning false. The count is read on every
 			// call, so field changes during enumeration take effect.
 			m_nIndex += 1;
-			int fieldCount = m_rs.FieldCount;
-			return m_nIndex < fieldCount;
+			return m_nIndex < m_rs.FieldCount;
 		}
 
 		[System.ComponentModel.Browsable(false)]
@@ -336,8 +334,7 @@ namespace MireVo
 				int i = m_nIndex;
 				if (i >= 0)
 				{
-					object n = i;
-					return m_rs.GetField(n);
+					return m_rs.GetField(i);
 				}
 				return "Error: Invalid Operation";
 			}

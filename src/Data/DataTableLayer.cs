@@ -38,13 +38,11 @@ namespace MireVo.Data
         {
             *spatialFieldIndex = 0;
 
-            DataTable dt = m_dataTable;
-            
             // 이 레이어 형식은 SQL쿼리가 전달될 수 없슴.
             if (!string.IsNullOrEmpty(whereExpr))
                 throw new Exception("Searh by expression is not supported by DataTableLayer.");
 
-            return dt;
+            return m_dataTable;
         }
 
         /// <summary>

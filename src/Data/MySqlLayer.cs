@@ -79,15 +79,15 @@ namespace MireVo.Data
 			DataTable dt = ExecuteQuery(sb.ToString());
 			if (dt.Rows.Count > 0)
 			{
-				DataRow row1 = dt.Rows[0];
-				if (!row1.IsNull(1))
+				DataRow row = dt.Rows[0];
+				if (!row.IsNull(1))
 				{
-					int s = Convert.ToInt32(dt.Rows[0][1]);
+					int srid = Convert.ToInt32(dt.Rows[0][1]);
 					// An SRID of zero or below counts as unknown and leaves m_cs unchanged.
-					if (s > 0)
-						m_cs = new CoordSystem((CoordSystemCode)s);
+					if (srid > 0)
+						m_cs = new CoordSystem((CoordSystemCode)srid);
 				}
-				if (!row1.IsNull(0))
+				if (!row.IsNull(0))
 				{
 					geomType = Convert.ToString(dt.Rows[0][0]);
 					geomType = geomType.ToLower();

@@ -190,8 +190,7 @@ namespace MireVo.Data
             if (dt.PrimaryKey != null)
             {
                 DataColumn[] primaryKey = dt.PrimaryKey;
-                int len = primaryKey.Length;
-                if (len != 0)
+                if (primaryKey.Length != 0)
                 {
                     sb.Append(" RETURNING ");
 

@@ -13,9 +13,9 @@ namespace MireVo.Data
 	{
 		internal bool m_isOracle;
 		internal bool m_isOleDb;
-		internal bool m_isSql;
+		internal bool m_isSqlServer;
 		internal bool m_isMySql;
-		internal bool m_isPostgre;
+		internal bool m_isPostgreSql;
 
         ///<summary>
         ///<para lang="en">Constructor</para>
@@ -56,13 +56,13 @@ namespace MireVo.Data
             m_optColumns = "*";
 
             // Detection is a case-insensitive substring test on the provider name; for example
-            // "Npgsql" sets m_isPostgre. OleDb binds by position with "?", Oracle uses the ':'
+            // "Npgsql" sets m_isPostgreSql. OleDb binds by position with "?", Oracle uses the ':'
             // prefix, and all others use '@'.
-            m_isOleDb = (m_providerFactory as System.Data.OleDb.OleDbFactory != null) ? true : false;
-            m_isOracle = (providerName.ToLower().IndexOf("oracle") >= 0) ? true : false;
-            m_isSql = (m_providerFactory as System.Data.SqlClient.SqlClientFactory != null) ? true : false;
-            m_isMySql = (providerName.ToLower().IndexOf("mysql") >= 0) ? true : false;
-            m_isPostgre = (providerName.ToLower().IndexOf("npgsql") >= 0) ? true : false;
+            m_isOleDb = m_providerFactory as System.Data.OleDb.OleDbFactory != null;
+            m_isOracle = providerName.ToLower().IndexOf("oracle") >= 0;
+            m_isSqlServer = m_providerFactory as System.Data.SqlClient.SqlClientFactory != null;
+            m_isMySql = providerName.ToLower().IndexOf("mysql") >= 0;
+            m_isPostgreSql = providerName.ToLower().IndexOf("npgsql") >= 0;
         }
 
         internal override void Init()
@@ -273,11 +273,10 @@ namespace MireVo.Data
                 sb.Append(pk[i].ColumnName);
                 sb.Append(" = ");
 
-                object[] val = new object[0];
                 // With OleDb the SET markers and key markers share one positional list. The key
                 // parameters are therefore added after all column parameters below.
                 string p = (m_isOleDb) ? "?" : GetParam("key", i);
-                sb.AppendFormat(p, val);
+                sb.Append(p);
 
                 if (i < pk.Length - 1)
                     sb.Append(" AND ");
@@ -329,7 +328,7 @@ namespace MireVo.Data
         {
             // SCOPE_IDENTITY is limited to the current scope, so identities produced by triggers
             // on other tables do not interfere.
-            if (m_isSql) // Sql
+            if (m_isSqlServer) // Sql
             {
                 sb.Append("\r\n");
                 sb.Append("SELECT ");
@@ -348,7 +347,7 @@ namespace MireVo.Data
                 sb.Append(autoIncCol.ColumnName);
                 sb.Append(";");
             }
-            else if (m_isPostgre) // PostgreSQL
+            else if (m_isPostgreSql) // PostgreSQL
             {
                 sb.AppendFormat("; SELECT lastval() AS {0};", autoIncCol.ColumnName);
             }

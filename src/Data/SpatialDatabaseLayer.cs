@@ -153,7 +153,7 @@ namespace MireVo.Data
             }
 
 #if DEBUG
-            Console.WriteLine("db " + sb.ToString(0, sb.Length));
+            Console.WriteLine("db " + sb.ToString());
 #endif
 
             return sb.ToString();
@@ -392,7 +392,7 @@ namespace MireVo.Data
                 }
             }
 #if DEBUG
-            Console.WriteLine("CreateDelete {0}", sb.ToString(0, sb.Length));
+            Console.WriteLine("CreateDelete {0}", sb.ToString());
 #endif
 
             var cmd = db.CreateCommand();
@@ -461,7 +461,7 @@ namespace MireVo.Data
                 }
             }
 #if DEBUG
-            Console.WriteLine("CreateUpdate {0}", sb.ToString(0, sb.Length));
+            Console.WriteLine("CreateUpdate {0}", sb.ToString());
 #endif
 
             var cmd = db.CreateCommand();
@@ -568,8 +568,7 @@ namespace MireVo.Data
 
             DataColumn[] primaryKey = dt.PrimaryKey;
 
-            int len = primaryKey.Length;
-            if (len == 0)
+            if (primaryKey.Length == 0)
                 return false;
 
             for (int j = 0; j < primaryKey.Length; ++j)
@@ -693,7 +692,7 @@ namespace MireVo.Data
                 case "System.Boolean": return DbType.Boolean;
             }
 
-            throw new ArgumentException(string.Format("Unknown conversion for type '" + type.FullName + "'"));
+            throw new ArgumentException("Unknown conversion for type '" + type.FullName + "'");
         }
 
         protected virtual void Dispose(bool disposing)

@@ -173,12 +173,12 @@ namespace MireVo.Data
                 // Major Version
                 if (!row.IsNull(2))
                 {
-                    string majorVersion = Convert.ToString(dt.Rows[0][2]);
-                    if (!string.IsNullOrEmpty(majorVersion.Trim()))
+                    string productVersion = Convert.ToString(dt.Rows[0][2]);
+                    if (!string.IsNullOrEmpty(productVersion.Trim()))
                     {
                         // Only major version 10 sets the flag. For example, "10.50.1600.1" gives
                         // true and "11.0.2100.60" gives false.
-                        this.m_isSql2008 = majorVersion.StartsWith("10");
+                        this.m_isSql2008 = productVersion.StartsWith("10");
                     }
                 }
             }

@@ -13,9 +13,9 @@ namespace MireVo.Data
 	{
 		internal bool m_isOracle;
 		internal bool m_isOleDb;
-		internal bool m_isSql;
+		internal bool m_isSqlServer;
 		internal bool m_isMySql;
-		internal bool m_isPostgre;
+		internal bool m_isPostgreSql;
 
 		///<summary>
 		///<para lang="en">Constructor</para>
@@ -40,11 +40,11 @@ namespace MireVo.Data
 
 			// Same provider detection as the point layer; it decides the parameter syntax and how
 			// the identity is read back.
-			m_isOleDb = (m_providerFactory as System.Data.OleDb.OleDbFactory != null) ? true : false;
-			m_isOracle = (providerName.ToLower().IndexOf("oracle") >= 0) ? true : false;
-			m_isSql = (m_providerFactory as System.Data.SqlClient.SqlClientFactory != null) ? true : false;
-			m_isMySql = (providerName.ToLower().IndexOf("mysql") >= 0) ? true : false;
-			m_isPostgre = (providerName.ToLower().IndexOf("npgsql") >= 0) ? true : false;
+			m_isOleDb = m_providerFactory as System.Data.OleDb.OleDbFactory != null;
+			m_isOracle = providerName.ToLower().IndexOf("oracle") >= 0;
+			m_isSqlServer = m_providerFactory as System.Data.SqlClient.SqlClientFactory != null;
+			m_isMySql = providerName.ToLower().IndexOf("mysql") >= 0;
+			m_isPostgreSql = providerName.ToLower().IndexOf("npgsql") >= 0;
 		}
 
 		///<summary>
@@ -120,7 +120,7 @@ namespace MireVo.Data
 		/// </summary>
 		internal override void GetInsertAutoIncrementCode(StringBuilder sb, string tableName, DataColumn autoIncCol)
 		{
-			if (m_isSql) // Sql
+			if (m_isSqlServer) // Sql
 			{
 				sb.Append("\r\n");
 				sb.Append("SELECT ");
@@ -138,7 +138,7 @@ namespace MireVo.Data
 				sb.Append(autoIncCol.ColumnName);
 				sb.Append(";");
 			}
-			else if (m_isPostgre) // PostgreSQL
+			else if (m_isPostgreSql) // PostgreSQL
 			{
 				sb.AppendFormat("; SELECT lastval() AS {0};", autoIncCol.ColumnName);
 			}
