@@ -29,7 +29,7 @@ namespace MireVo.Tests
         /// <summary>One tick of the control's populate timer.</summary>
         private static void Tick(Legend legend)
         {
-            typeof(Legend).GetMethod("OnPolulateTimer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(legend, new object[] { null, EventArgs.Empty });
+            typeof(Legend).GetMethod("OnPopulateTimer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(legend, new object[] { null, EventArgs.Empty });
         }
 
         private static string[] Texts(Legend legend)

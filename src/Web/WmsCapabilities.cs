@@ -74,19 +74,19 @@ namespace MireVo.Web
 
 			// A layer without its own bounding box takes the nearest ancestor's extent, which may
 			// itself be null.
-			m_geoExtent = WmsCapabilities.ParseExtent(new Elem(layer));
+			m_geoExtent = WmsCapabilities.ParseExtent(layer);
 			if (m_geoExtent == null)
 				m_geoExtent = parentExtent;
 
 			m_styles = new List<WmsStyleInfo>();
                         foreach (XmlNode node in layer.Elements("Style"))
                         {
-				var elem2 = new Elem(layer, node);
+				var styleElem = new Elem(layer, node);
 				// A style that fails to parse is dropped so one bad style does not lose the whole
 				// layer.
 				try
 				{
-					var styleInfo = new WmsStyleInfo(new Elem(elem2));
+					var styleInfo = new WmsStyleInfo(styleElem);
 					m_styles.Add(styleInfo);
 				}
 				catch (Exception)
@@ -96,7 +96,7 @@ namespace MireVo.Web
 
 			// Only the exact text "1" marks a layer queryable; "true" or "0" leave it false.
 			string attr = layer.AttrText("queryable");
-			if (!string.IsNullOrEmpty(attr) && (attr == "1"))
+			if (attr == "1")
 				m_queryable = true;
 		}
 
@@ -193,60 +193,56 @@ namespace MireVo.Web
 			if (capabilityElem.node == null)
 				throw new Exception("Element not found: Capability");
 
-			var elem = new Elem(capabilityElem);
-			ParseCaps(elem);
+			ParseCaps(capabilityElem);
 		}
 
 		internal void ParseCaps(Elem caps)
 		{
-                        Elem elem = null;
+                        Elem getMapElem = null;
 
-			caps.Element(ref elem, "Request/GetMap/DCPType/HTTP/Get/OnlineResource");
-			if (elem.node == null)
+			caps.Element(ref getMapElem, "Request/GetMap/DCPType/HTTP/Get/OnlineResource");
+			if (getMapElem.node == null)
 				throw new Exception("Element not found: GetMap");
 
 			// The map url stays empty when the element exists but has no href attribute.
-			string url = elem.AttrText("xlink:href");
+			string url = getMapElem.AttrText("xlink:href");
 			if (url != null)
         			m_mapServiceUrl = url;
 
-			Elem elem2 = null;
-			caps.Element(ref elem2, "Request/GetFeatureInfo/DCPType/HTTP/Get/OnlineResource");
+			Elem featureInfoElem = null;
+			caps.Element(ref featureInfoElem, "Request/GetFeatureInfo/DCPType/HTTP/Get/OnlineResource");
 			// GetFeatureInfo is optional: without it the feature info url stays empty.
-			if (elem2.node != null)
+			if (featureInfoElem.node != null)
 			{
-				url = elem2.AttrText("xlink:href");
+				url = featureInfoElem.AttrText("xlink:href");
 				if (url != null)
         				m_featureInfoUrl = url;
 			}
 
-			var layerCaps = new Elem(caps);
-			ParseLayers(layerCaps, null);
+			ParseLayers(caps, null);
 		}
 
 		/// <summary>
 		/// Walks nested Layer elements; only layers with no child layers are added, and each group
 		/// passes its own extent, or its parent's, down.
 		/// </summary>
-		internal void ParseLayers(Elem caps, Rectangle parentExtent)
+		internal void ParseLayers(Elem parent, Rectangle parentExtent)
 		{
-			var layers = caps.Elements("Layer");
+			var layers = parent.Elements("Layer");
 			if (layers != null)
 			{
 				foreach (XmlNode node in layers)
 				{
-					var layer = new Elem(caps, node);
-					var parts = layer.Elements("Layer");
-					if ((parts != null) && (parts.Count > 0))
+					var layer = new Elem(parent, node);
+					var childLayers = layer.Elements("Layer");
+					if ((childLayers != null) && (childLayers.Count > 0))
 					{
-						Rectangle ext = ParseExtent(new Elem(layer)) ?? parentExtent;
-						var elemLayers = new Elem(layer);
-						ParseLayers(elemLayers, ext);
+						Rectangle ext = ParseExtent(layer) ?? parentExtent;
+						ParseLayers(layer, ext);
 					}
 					else
 					{
-						var elemLayer = new Elem(layer);
-						ParseSingleLayer(elemLayer, parentExtent);
+						ParseSingleLayer(layer, parentExtent);
 					}
 				}
 			}
@@ -258,34 +254,34 @@ namespace MireVo.Web
 		/// </summary>
 		internal static Rectangle ParseExtent(Elem layer)
 		{
-			Elem extentBaseElem   = null;
-			Elem extentLinksElem  = null;
+			Elem latLonBoxElem   = null;
+			Elem geoBoxElem  = null;
 
-			layer.Element(ref extentBaseElem, "LatLonBoundingBox");
-			if (extentBaseElem.node != null)
+			layer.Element(ref latLonBoxElem, "LatLonBoundingBox");
+			if (latLonBoxElem.node != null)
 			{
 				// Arguments are left, top, right, bottom, so maxy comes before miny.
-				return new Rectangle(extentBaseElem.AttrDouble("minx"),
-						     extentBaseElem.AttrDouble("maxy"),
-						     extentBaseElem.AttrDouble("maxx"),
-						     extentBaseElem.AttrDouble("miny"));
+				return new Rectangle(latLonBoxElem.AttrDouble("minx"),
+						     latLonBoxElem.AttrDouble("maxy"),
+						     latLonBoxElem.AttrDouble("maxx"),
+						     latLonBoxElem.AttrDouble("miny"));
 			}
 
-			layer.Element(ref extentLinksElem, "EX_GeographicBoundingBox");
-			if (extentLinksElem.node != null)
+			layer.Element(ref geoBoxElem, "EX_GeographicBoundingBox");
+			if (geoBoxElem.node != null)
 			{
 				Elem westElem     = null;
 				Elem northElem    = null;
 				Elem eastElem     = null;
 				Elem southElem    = null;
 
-				extentLinksElem.Element(ref westElem, "westBoundLongitude");
+				geoBoxElem.Element(ref westElem, "westBoundLongitude");
 				double     west = westElem.Double;
-				extentLinksElem.Element(ref northElem, "northBoundLatitude");
+				geoBoxElem.Element(ref northElem, "northBoundLatitude");
 				double     north = northElem.Double;
-				extentLinksElem.Element(ref eastElem, "eastBoundLongitude");
+				geoBoxElem.Element(ref eastElem, "eastBoundLongitude");
 				double     east = eastElem.Double;
-				extentLinksElem.Element(ref southElem, "southBoundLatitude");
+				geoBoxElem.Element(ref southElem, "southBoundLatitude");
 				double     south = southElem.Double;
 				return new Rectangle(west, north, east, south);
 			}
@@ -300,8 +296,7 @@ namespace MireVo.Web
 		{
 			try
 			{
-				WmsLayerInfo comp = new WmsLayerInfo(new Elem(layer), parentExtent);
-				m_layers.Add(comp);
+				m_layers.Add(new WmsLayerInfo(layer, parentExtent));
 			}
 			catch(Exception)
 			{
@@ -329,8 +324,7 @@ namespace MireVo.Web
 				}
 
 				var stream = response.GetResponseStream();
-				var encoder = System.Text.Encoding.GetEncoding("utf-8");
-				reader = new StreamReader(stream, encoder);
+				reader = new StreamReader(stream, Encoding.UTF8);
 				xmlResult = new XmlDocument();
 				// No resolver, so external DTDs or entities are never fetched while loading.
 				xmlResult.XmlResolver = null;

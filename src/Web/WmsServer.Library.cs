@@ -58,19 +58,14 @@ namespace MireVo.Web
 		/// </summary>
 		internal WmsStyleInfo(Elem style)
 		{
-			Elem node = null;
+			Elem child = null;
 
-			style.Element(ref node, "Name"); //<Name>
-			if(!node.Null) m_name = node.Text;
-			Elem t = null;
-			style.Element(ref t, "Title"); //<Title>
-			// Element always assigns a new Elem, so node follows t and .Null is never read through
-			// a null reference.
-			if (node != t) node = t;
-			if (!node.Null) m_title = node.Text;
-			style.Element(ref t, "Abstract"); //<Abstract>
-			if (node != t) node = t;
-			if (!node.Null) m_abstract = node.Text;
+			style.Element(ref child, "Name"); //<Name>
+			if(!child.Null) m_name = child.Text;
+			style.Element(ref child, "Title"); //<Title>
+			if (!child.Null) m_title = child.Text;
+			style.Element(ref child, "Abstract"); //<Abstract>
+			if (!child.Null) m_abstract = child.Text;
 		}
 		
 		internal WmsStyleInfo()
@@ -126,17 +121,17 @@ class Elem
 		if (nsmgr != null)
 		{
 			// Each path step gets the prefix; "Style/Name" becomes "n:Style/n:Name".
-			XmlNode node1 = node.SelectSingleNode("n:" + name.Replace("/", "/n:"), nsmgr);
-			if (node1 == null)
+			XmlNode found = node.SelectSingleNode("n:" + name.Replace("/", "/n:"), nsmgr);
+			if (found == null)
 				result = new Elem();
-			else result = new Elem(this, node1);
+			else result = new Elem(this, found);
 		}
 		else
 		{
-			XmlNode node1 = node.SelectSingleNode(name);
-			if (node1 == null)
+			XmlNode found = node.SelectSingleNode(name);
+			if (found == null)
 				result = new Elem();
-			else result = new Elem(this, node1);
+			else result = new Elem(this, found);
 		}
 	}
 
@@ -167,9 +162,9 @@ class Elem
 
 	public string AttrText(string name)
 	{
-		XmlNode node1 = node.Attributes[name];
-		if (node1 != null)
-			return node1.Value;
+		XmlNode attr = node.Attributes[name];
+		if (attr != null)
+			return attr.Value;
 
 		// A missing attribute gives an empty string here, and NaN in AttrDouble.
 		return string.Empty;
@@ -177,13 +172,13 @@ class Elem
 
 	public double AttrDouble(string name)
 	{
-		XmlNode node1 = node.Attributes[name];
-		if (node1 != null)
-			return Convert.ToDouble(node1.Value, NumberFormatInfo.InvariantInfo);
+		XmlNode attr = node.Attributes[name];
+		if (attr != null)
+			return Convert.ToDouble(attr.Value, NumberFormatInfo.InvariantInfo);
 
 		return double.NaN;
 	}
 	
-	public bool Null { [return: MarshalAs(UnmanagedType.U1)] get { return node == null; } }
+	public bool Null { get { return node == null; } }
 
 }

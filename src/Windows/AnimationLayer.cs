@@ -200,8 +200,7 @@ namespace MireVo.Windows
 			++m_nIndex;
 			// Count is read on every step, so removing items while iterating shortens the loop
 			// instead of throwing.
-			int nIndex = m_list.Count;
-            return m_nIndex < nIndex;
+            return m_nIndex < m_list.Count;
 		}
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -216,8 +215,7 @@ namespace MireVo.Windows
                 if (nIndex < 0)
 					return "Error: Invalid Operation";
 
-				int nIdx = (int)nIndex;
-				return new GeoEvent(m_list.get_Item(nIdx));
+				return new GeoEvent(m_list.get_Item(nIndex));
 			}
 		}
 

@@ -178,7 +178,6 @@ namespace MireVo.Windows
         /// Only a detached event can report a set shape; an event wrapping a layer shape always
         /// returns false here, since m_shape stays null.
         /// </summary>
-        [return: MarshalAs(UnmanagedType.I1)]
         internal bool IsShapeSet()
         {
             return m_shape != null;

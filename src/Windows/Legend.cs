@@ -48,11 +48,11 @@ namespace MireVo.Windows
             // every 50 ms; components disposes it with the control.
             m_populateTimer = new System.Windows.Forms.Timer(components);
             m_populateTimer.Interval = 50;        //we use timers to give time for the control to initialize
-            m_populateTimer.Tick += new EventHandler(OnPolulateTimer);
+            m_populateTimer.Tick += new EventHandler(OnPopulateTimer);
             m_populateTimer.Enabled = true;
         }
 
-        private void Populate(Map map, [MarshalAs(UnmanagedType.I1)] bool all)
+        private void Populate(Map map, bool all)
         {
             DelayLoad();
             // Drops all entries, including any added by hand, before the map's layers are listed.
@@ -140,8 +140,7 @@ namespace MireVo.Windows
                 m_legend.IconHeight = value;
                 // The getters are read back so the image list is sized with the legend's stored
                 // values. Changing the image size empties the list, so the tree is rebuilt.
-                Size sizeIcon = new Size(IconWidth, IconHeight);
-                images.ImageSize = sizeIcon;
+                images.ImageSize = new Size(IconWidth, IconHeight);
                 ReloadViewControl();
             }
         }
@@ -163,8 +162,7 @@ namespace MireVo.Windows
                 DelayLoad();
                 m_legend.IconWidth = value;
                 
-                Size sizeIcon = new Size(IconWidth, IconHeight);
-                images.ImageSize = sizeIcon;
+                images.ImageSize = new Size(IconWidth, IconHeight);
                 ReloadViewControl();
             }
         }
@@ -332,8 +330,7 @@ namespace MireVo.Windows
                 if (nIndex < 0)
                     return "Error: Invalid Operation";
 
-                int nIdx = (int)nIndex;
-                return this[nIdx];
+                return this[nIndex];
             }
         }
 
@@ -364,7 +361,6 @@ namespace MireVo.Windows
             }
         }
 
-        [return: MarshalAs(UnmanagedType.I1)]
         private bool IsFeatureVisible(Feature f, double scale)
         {
             // A scale of zero or less shows every feature. A limit of zero or less on either side
@@ -392,12 +388,8 @@ namespace MireVo.Windows
                 ClearItems();
 
                 int nCount = Count;
-                int i = 0;
-                while (i < nCount)
-                {
+                for (int i = 0; i < nCount; ++i)
                     AddItem(this[i]);
-                    ++i;
-                }
             }
             finally
             {
@@ -412,12 +404,10 @@ namespace MireVo.Windows
                 tree.Nodes.Add(item.Text);
         }
 
-        [return: MarshalAs(UnmanagedType.I1)]
         private bool AddItemImage(LegendItem item)
         {
             // Icons are drawn on the control's back colour so they blend into the tree.
-            Color col = this.BackColor;
-            Image img = item.Symbol.CreateIcon(item.LayerType, IconWidth, IconHeight, col);
+            Image img = item.Symbol.CreateIcon(item.LayerType, IconWidth, IconHeight, this.BackColor);
             if (img == null)
                 return false;
             images.Images.Add(img);
@@ -434,7 +424,7 @@ namespace MireVo.Windows
             images.Images.Clear();
         }
 
-        private void OnPolulateTimer(object source, EventArgs e)
+        private void OnPopulateTimer(object source, EventArgs e)
         {
             if (m_map != null)
             {
@@ -455,9 +445,8 @@ namespace MireVo.Windows
         {
             if (disposing)
             {
-                IContainer container = components;
-                if (container != null)
-                    container.Dispose();
+                if (components != null)
+                    components.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -26,7 +26,6 @@ namespace MireVo.Windows
         /// True when the legend entry at this index carries a symbol; entries added with text only
         /// are drawn without an icon.
         /// </summary>
-        [return: MarshalAs(UnmanagedType.I1)]
         internal bool IsSymbolSet()
         {
             return m_legend[m_nItem];

@@ -15,11 +15,11 @@ namespace MireVo.Windows
 		public bool isVirtual;
 		public Point vertex;
 
-		public VertexInfo(int part, int point, [MarshalAs(UnmanagedType.U1)] bool virt, Point vertex)
+		public VertexInfo(int part, int point, bool isVirtual, Point vertex)
 		{
 			this.point = point;
 			this.part = part;
-			this.isVirtual = virt;
+			this.isVirtual = isVirtual;
 			this.vertex = vertex;
 		}
 	}
