@@ -825,12 +825,12 @@ namespace    MireVo.Windows
             get
             {
                 DelayLoad() ;
-                return m_map.RefreshCount;;
+                return m_map.RefreshCount;
             }
             set
             {
                 DelayLoad() ;
-                m_map.RefreshCount = value;;
+                m_map.RefreshCount = value;
             }
         }
 
@@ -1128,7 +1128,7 @@ namespace    MireVo.Windows
         public void  DrawRectangle(MireVo.Rectangle   rectangle,MireVo.Symbol   symbol)
         {
             if (m_bRepaintBackMap)
-                DrawRectangle((double) rectangle.Left,(double) rectangle.Top,(double) rectangle.Right,(double) rectangle.Bottom,symbol);
+                DrawRectangle(rectangle.Left, rectangle.Top, rectangle.Right, rectangle.Bottom,symbol);
         }
 
         /// <include file='doc/Map.xml' path='doc/Method[@name="DrawRectangle"][@id="1"]/*'/>
@@ -1250,7 +1250,7 @@ namespace    MireVo.Windows
         {
             // Only starts a full repaint if one is not already pending. Calling it repeatedly
             // before the next paint does not queue extra work.
-            if (m_bRepaintBackMap == false)
+            if (!m_bRepaintBackMap)
             {
                 RepaintBackMap(true);
                 base.Refresh();
@@ -1396,10 +1396,8 @@ namespace    MireVo.Windows
         {
             if (IsDesignMode)
             {
-                System.Drawing.Color backGroundColor = BackColor; 
-                System.Drawing.Rectangle clientRectangle = ClientRectangle; 
-                using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(backGroundColor))
-                    e.Graphics.FillRectangle(brush, clientRectangle) ;
+                using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(BackColor))
+                    e.Graphics.FillRectangle(brush, ClientRectangle) ;
                 return;
             }            
 
@@ -1551,11 +1549,11 @@ namespace    MireVo.Windows
                     // x 300: centerX 200, hMouse 50, newX 250.
                     int centerX = this.ClientRectangle.Width / 2;
                     int hMouse = (e.X - centerX) / 2; 
-                    int newX = (int)Math.Round((float)(this.ClientRectangle.Width /2 + hMouse));
+                    int newX = this.ClientRectangle.Width / 2 + hMouse;
 
                     int centerY = this.ClientRectangle.Height / 2;
                     int vMouse = (e.Y - centerY) / 2; 
-                    int newY = (int)Math.Round((float)(this.ClientRectangle.Height / 2 + vMouse));
+                    int newY = this.ClientRectangle.Height / 2 + vMouse;
 
                     Point p = ToMapPoint(newX,newY);
 
@@ -1570,7 +1568,7 @@ namespace    MireVo.Windows
                     // The cursor offset from the center is rotated 180 degrees, mirroring the
                     // cursor through the center. Zooming out then pulls away from the cursor.
                     // Example: width 400, cursor x 300: offset 100 becomes -100, point x 100.
-                    System.Drawing.Point p = Rotate((int)this.ClientRectangle.Width / 2, (int)this.ClientRectangle.Height / 2,
+                    System.Drawing.Point p = Rotate(this.ClientRectangle.Width / 2, this.ClientRectangle.Height / 2,
                         e.X - centerX, e.Y - centerY, 180);
                     
                     Point mp = ToMapPoint(p.X, p.Y);
@@ -1767,33 +1765,30 @@ namespace    MireVo.Windows
         [
         return: MarshalAs(UnmanagedType.U1)
         ]
-        private unsafe bool DrawMap(System.Drawing.Graphics g)
+        private bool DrawMap(System.Drawing.Graphics g)
         {
             DelayLoad() ;				
 
             bool bDrawOk = true ;
-            System.IntPtr pHdcPaint = new System.IntPtr(0);
+            System.IntPtr pHdcPaint = IntPtr.Zero;
 
             // Fill the background during the first paint
             if(m_firstTimeDraw)
             {
-                System.Drawing.Color backGroundColor = BackColor; 
-                System.Drawing.Rectangle clientRectangle = ClientRectangle; 
-                using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(backGroundColor))
-                    g.FillRectangle(brush, clientRectangle) ;
+                using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(BackColor))
+                    g.FillRectangle(brush, ClientRectangle) ;
                 m_firstTimeDraw = false ;
             }
 
-            IntPtr finalHdc = new System.IntPtr(0);
+            IntPtr finalHdc = IntPtr.Zero;
 
             // The scale bar is detached from m_map for the duration of the paint and drawn by the
             // buffer instead (SetupMapBuffer assigns it there). It must be restored in finally, or
             // the property would read null after a failed paint.
             MireVo.ScaleBar oldScaleBar = this.ScaleBar ;
 
-            System.Drawing.Color backColor = this.BackColor ;		
             //apply the back color of the control		
-            m_map.BackColor = backColor ;
+            m_map.BackColor = this.BackColor ;
 
             try
             {
@@ -1820,8 +1815,7 @@ namespace    MireVo.Windows
                 // which adds the rubber-band shape on top.
                 if(IsDragging)
                 {
-                    IntPtr TempHdc = new System.IntPtr(0);
-                    m_map.DrawMapHdc(TempHdc, m_bRepaintBackMap); 				
+                    m_map.DrawMapHdc(IntPtr.Zero, m_bRepaintBackMap); 				
                 }
                 else
                 {
@@ -1834,14 +1828,12 @@ namespace    MireVo.Windows
                             m_map.DrawMapHdc(pHdcPaint,true);
                         else
                         {
-                            IntPtr TempHdc = new System.IntPtr(0);
-                            m_map.DrawMapHdc(TempHdc , true);
+                            m_map.DrawMapHdc(IntPtr.Zero, true);
                         }
                     }
                     else
                     {
-                        IntPtr TempHdc = new System.IntPtr(0);
-                        m_map.DrawMapHdc(TempHdc, false); 				
+                        m_map.DrawMapHdc(IntPtr.Zero, false); 				
                     }
                 }				
                 DrawTools();		   
@@ -1851,8 +1843,7 @@ namespace    MireVo.Windows
                 // During a pan the buffer already holds the shifted copy of m_map drawn by
                 // DrawTools. Setting BackMap here would paint the unshifted map over it.
                 if (!IsPanning) m_mapBuffer.BackMap = m_map;
-                IntPtr TempHdcBuffer = new System.IntPtr(0);
-                m_mapBuffer.DrawMapHdc( TempHdcBuffer, true);
+                m_mapBuffer.DrawMapHdc(IntPtr.Zero, true);
                 finalHdc = m_mapBuffer.GetMapHdc();	
                 // Lets the base Control paint, including user Paint handlers, draw onto the
                 // buffer's HDC. Custom drawing therefore lands above the map and under the final
@@ -1887,7 +1878,7 @@ namespace    MireVo.Windows
 
                 // Only release an HDC that GetHdc actually returned; if GetHdc threw, pHdcPaint is
                 // still zero.
-                if (pHdcPaint.ToPointer() != null)
+                if (pHdcPaint != IntPtr.Zero)
                     g.ReleaseHdc(pHdcPaint);                
                 
                 // The animation timer is one-shot (AutoReset false) and is restarted only after a
@@ -2114,8 +2105,7 @@ namespace    MireVo.Windows
                                 // cleared buffer. This gives the live pan image without redrawing
                                 // the layers.
                                 m_mapBuffer.FillBackColor();
-                                IntPtr bufferPanBufferHdc = m_mapBuffer.GetMapHdc();
-                                m_map.DrawMapHdc(bufferPanBufferHdc,offsetX,offsetY,false);                            
+                                m_map.DrawMapHdc(m_mapBuffer.GetMapHdc(),offsetX,offsetY,false);                            
                             }
                             break;
                         case MapTool.Distance:
@@ -2141,18 +2131,14 @@ namespace    MireVo.Windows
                     if (m_toolSymbol == null)
                         m_toolSymbol = new Symbol();
 
-                    System.Drawing.Color tempColor ;                    
-                    tempColor = m_toolShape.FillColor;
-                    m_toolSymbol.FillColor = tempColor ;
-                    tempColor = m_toolShape.LineColor;
-                    m_toolSymbol.LineColor = tempColor ;
+                    m_toolSymbol.FillColor = m_toolShape.FillColor;
+                    m_toolSymbol.LineColor = m_toolShape.LineColor;
                     m_toolSymbol.Size = m_toolShape.LineWidth;
                     m_toolSymbol.FillStyle = FillStyle.Solid;
 
-                    System.Drawing.Color transparentColor = System.Drawing.Color.Transparent;
                     // A transparent fill color switches the fill off entirely, rather than relying
                     // on alpha.
-                    if (m_toolShape.FillColor == transparentColor)
+                    if (m_toolShape.FillColor == System.Drawing.Color.Transparent)
                         m_toolSymbol.FillStyle = FillStyle.Invisible;
 
                     if (newShape != null)
@@ -2221,10 +2207,7 @@ namespace    MireVo.Windows
         /// </summary>
         private void StartPoint(int x, int y)
         {
-            PointToolEventArgs p = new PointToolEventArgs(
-                ToMapPoint(x, y));
-            
-            OnPointTool(p);
+            OnPointTool(new PointToolEventArgs(ToMapPoint(x, y)));
         }
 
         private void StartZoomOut(int x, int y)
@@ -2241,10 +2224,7 @@ namespace    MireVo.Windows
 
         private void StartInfo(int x, int y)
         {
-            InfoToolEventArgs e = new InfoToolEventArgs(
-                ToMapPoint(x, y));
-            
-            OnInfoTool(e);
+            OnInfoTool(new InfoToolEventArgs(ToMapPoint(x, y)));
         }
 
         private void DragInfo(int x, int y)
@@ -2269,8 +2249,7 @@ namespace    MireVo.Windows
             {
                 Point lefttop = ToMapPoint(m_rectLeft, m_rectTop);
                 Point rightbottom = ToMapPoint(m_rectRight, m_rectBottom);	
-                MireVo.Rectangle rect = new MireVo.Rectangle(lefttop.X, lefttop.Y, rightbottom.X, rightbottom.Y);
-                this.Extent = rect;                
+                this.Extent = new MireVo.Rectangle(lefttop.X, lefttop.Y, rightbottom.X, rightbottom.Y);                
             }
             else
             {
@@ -2362,7 +2341,7 @@ namespace    MireVo.Windows
         {            
             // Only the width is tested: a rectangle counts as drawn once it is more than one pixel
             // wide, whatever its height.
-            return ((m_rectRight - m_rectLeft > 1 ) )? true :false ;
+            return m_rectRight - m_rectLeft > 1;
  
         }
 
@@ -2442,7 +2421,7 @@ namespace    MireVo.Windows
         private bool IsPanning
         {           
             [return: MarshalAs(UnmanagedType.U1)]
-            get { return (IsDragging && this.MapTool == MapTool.Pan) ? true : false; }
+            get { return IsDragging && this.MapTool == MapTool.Pan; }
         }
 
         private void StartCircle(int x, int y)
@@ -2491,9 +2470,7 @@ namespace    MireVo.Windows
         {
             if(!IsDragging)            
                 m_toolPoints = new System.Collections.ArrayList();
-            System.Drawing.Point a = new System.Drawing.Point(x, y);
-
-            m_toolPoints.Add(a);
+            m_toolPoints.Add(new System.Drawing.Point(x, y));
             StartDrag(x, y);
         }
 
@@ -2524,14 +2501,11 @@ namespace    MireVo.Windows
         {            
             Points pts = new Points(ShapeType.Polygon);
 
-			int i ;
-			i = 0 ;
-			while (i < m_toolPoints.Count)
+			for (int i = 0; i < m_toolPoints.Count; i++)
 			{
-                System.Drawing.Point tempPoint = DrawingPoint(m_toolPoints[i]);
-				Point temp = ToMapPoint(tempPoint.X, tempPoint.Y) ;
-                pts.Add(temp.X, temp.Y);
-                i = i + 1 ;
+                System.Drawing.Point toolPoint = DrawingPoint(m_toolPoints[i]);
+				Point mapPoint = ToMapPoint(toolPoint.X, toolPoint.Y) ;
+                pts.Add(mapPoint.X, mapPoint.Y);
             }
 
 			if(addDragEnd)
@@ -2541,8 +2515,8 @@ namespace    MireVo.Windows
             }
 
             System.Drawing.Point firstPoint = DrawingPoint(m_toolPoints[0]);
-			Point temp2 = ToMapPoint(firstPoint.X, firstPoint.Y);
-            pts.Add(temp2.X, temp2.Y);
+			Point firstMapPoint = ToMapPoint(firstPoint.X, firstPoint.Y);
+            pts.Add(firstMapPoint.X, firstMapPoint.Y);
 
             Polygon polygon = new Polygon();
             polygon.Add(pts);
@@ -2558,9 +2532,7 @@ namespace    MireVo.Windows
         {
             if(!IsDragging)            
                 m_toolPoints = new System.Collections.ArrayList();            
-            System.Drawing.Point a = new System.Drawing.Point(x, y);
-
-			m_toolPoints.Add(a);
+            m_toolPoints.Add(new System.Drawing.Point(x, y));
             StartDrag(x, y);
         }    
 
@@ -2584,14 +2556,11 @@ namespace    MireVo.Windows
         {
             Points pts = new Points(ShapeType.Line);
 
-			int i ;
-			i = 0 ;
-			while (i < m_toolPoints.Count )
+			for (int i = 0; i < m_toolPoints.Count; i++)
             {
-                System.Drawing.Point a = DrawingPoint(m_toolPoints[i]);
-                Point temp = ToMapPoint(a.X, a.Y) ;
-                pts.Add(temp.X, temp.Y);
-                i = i + 1 ;
+                System.Drawing.Point toolPoint = DrawingPoint(m_toolPoints[i]);
+                Point mapPoint = ToMapPoint(toolPoint.X, toolPoint.Y) ;
+                pts.Add(mapPoint.X, mapPoint.Y);
             }
 
             if(addDragEnd)
@@ -2626,15 +2595,11 @@ namespace    MireVo.Windows
         {
             Points pts = new Points(ShapeType.Line);
 
-			int i ;
-			i = 0 ;
-			while (i < m_toolPoints.Count)
-			{               
-
-                System.Drawing.Point a = DrawingPoint(m_toolPoints[i]);
-                Point temp = ToMapPoint(a.X, a.Y) ;
-                pts.Add(temp.X, temp.Y);
-                i = i + 1 ;
+			for (int i = 0; i < m_toolPoints.Count; i++)
+			{
+                System.Drawing.Point toolPoint = DrawingPoint(m_toolPoints[i]);
+                Point mapPoint = ToMapPoint(toolPoint.X, toolPoint.Y) ;
+                pts.Add(mapPoint.X, mapPoint.Y);
             }
 
             if(addDragEnd)
@@ -2720,8 +2685,7 @@ namespace    MireVo.Windows
                 // create map buffer
                 MireVo.Map mapBuffer = new MireVo.Map();
                 
-                System.Drawing.Color backMapColor = m_map.BackColor;
-                mapBuffer.BackColor = backMapColor;
+                mapBuffer.BackColor = m_map.BackColor;
                 // The buffer must not paint a background, or it would hide the back map it is
                 // layered over.
                 mapBuffer.DrawBackColor = false;
@@ -2757,8 +2721,7 @@ namespace    MireVo.Windows
                 try
                 {
                     bufferGraphics = System.Drawing.Graphics.FromHdc(bufferHdc);
-                    System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, m_map.Width, m_map.Height);
-                    base.OnPaint(new PaintEventArgs(bufferGraphics, rect));
+                    base.OnPaint(new PaintEventArgs(bufferGraphics, new System.Drawing.Rectangle(0, 0, m_map.Width, m_map.Height)));
                 }
                 catch (System.Exception)
                 {
@@ -2792,8 +2755,8 @@ namespace    MireVo.Windows
         private System.Drawing.Point Rotate(int centerX, int centerY, int x, int y,double angle)
         {
             angle = angle * System.Math.PI / 180; 
-            double dx = (double)x;
-            double dy = (double)y;
+            double dx = x;
+            double dy = y;
             int rx = (int)Math.Round(Math.Cos(angle) * dx - Math.Sin(angle) * dy + centerX);
             int ry = (int)Math.Round(Math.Sin(angle) * dx + Math.Cos(angle) * dy + centerY);
             return new System.Drawing.Point(rx, ry);
@@ -2809,7 +2772,7 @@ namespace    MireVo.Windows
         {
             if (oldScale != MapScale)
             {
-                if (m_MapScaleChangedProcessed == false)
+                if (!m_MapScaleChangedProcessed)
                 {
                     try
                     {
