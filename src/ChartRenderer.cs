@@ -58,8 +58,7 @@ namespace MireVo
                 // instead of an exception.
                 if (nIndex < 0)
                     return "Error: Invalid Operation";
-                int nItem = nIndex;
-                return new ChartItem(this, nItem);
+                return new ChartItem(this, nIndex);
             }
         }
     }

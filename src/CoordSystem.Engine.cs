@@ -49,7 +49,7 @@ namespace MireVo
 
         public static CoordSystem WGS1984
         {
-            get { return s_wgs1984 ?? (s_wgs1984 = new CoordSystem((CoordSystemCode)4326)); }
+            get { return s_wgs1984 ?? (s_wgs1984 = new CoordSystem(CoordSystemCode.GCS_WGS84)); }
         }
 
         /// <summary>A new shape (a Shape, Points or Rectangle) from the source system into this one; a box's sides are followed.</summary>
@@ -155,7 +155,7 @@ namespace MireVo
                     proj_destroy(raw);
                     s_transforms[key] = transform;
                 }
-                proj_trans_generic(transform, 1, x, (IntPtr)8, (IntPtr)x.Length, y, (IntPtr)8, (IntPtr)y.Length, null, IntPtr.Zero, IntPtr.Zero, null, IntPtr.Zero, IntPtr.Zero);
+                proj_trans_generic(transform, 1, x, (IntPtr)sizeof(double), (IntPtr)x.Length, y, (IntPtr)sizeof(double), (IntPtr)y.Length, null, IntPtr.Zero, IntPtr.Zero, null, IntPtr.Zero, IntPtr.Zero);
             }
         }
 

@@ -14,9 +14,9 @@ namespace MireVo
                 double result;
                 // The text is copied into unmanaged ANSI memory for the native parser and freed
                 // right after the call.
-                IntPtr tmpObj3 = Marshal.StringToHGlobalAnsi(DMS);
-                result = Module1.LatLongToDouble((sbyte *)tmpObj3.ToPointer());
-                Marshal.FreeHGlobal(tmpObj3);
+                IntPtr ansiText = Marshal.StringToHGlobalAnsi(DMS);
+                result = Module1.LatLongToDouble((sbyte *)ansiText.ToPointer());
+                Marshal.FreeHGlobal(ansiText);
                 return result;
             }
         }

@@ -30,9 +30,7 @@ namespace MireVo
         public MapShape Add(object shape)
         {
             // Both text arguments are empty strings.
-            string tmpObj5 = "";
-            string tmpObj4 = tmpObj5;
-            return Add(shape, tmpObj4, tmpObj5);
+            return Add(shape, "", "");
         }
         
         public void Load(String filename)
@@ -81,36 +79,27 @@ namespace MireVo
         }
         public void LoadFromStream(Stream stream)
         {
-            BinaryReader binaryReader;
-            binaryReader = new BinaryReader(stream);
             // Reads with format version 0. The reader is not disposed, so the caller's stream
             // stays open.
-            Read(binaryReader, 0);
+            Read(new BinaryReader(stream), 0);
         }
         public void SaveToStream(Stream stream)
         {
-            BinaryWriter binaryWriter;
-            binaryWriter = new BinaryWriter(stream);
             // The caller owns the stream and it is left open.
-            Write(binaryWriter);
+            Write(new BinaryWriter(stream));
         }
         
         public void LoadFromString(String @string)
         {
-            BinaryReader binaryReader;
             // The text must be Base64, as produced by SaveToString. Any other text makes
             // FromBase64String throw FormatException.
-            binaryReader = new BinaryReader(new MemoryStream(System.Convert.FromBase64String(@string)));
-            Read(binaryReader, 0);
+            Read(new BinaryReader(new MemoryStream(System.Convert.FromBase64String(@string))), 0);
         }
         
         public String SaveToString()
         {
-            MemoryStream memoryStream;
-            BinaryWriter binaryWriter;
-            memoryStream = new MemoryStream();
-            binaryWriter = new BinaryWriter(memoryStream);
-            Write(binaryWriter);
+            MemoryStream memoryStream = new MemoryStream();
+            Write(new BinaryWriter(memoryStream));
 
             // ToArray still works on a closed MemoryStream, so the stream can be closed before its
             // bytes are read.

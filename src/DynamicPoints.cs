@@ -27,8 +27,7 @@ namespace MireVo
         public void Add(double x, double y)
         {
             // Both the label and the last text argument default to an empty string.
-            string tmpObj3 = "";
-            Add(x, y, tmpObj3, tmpObj3);
+            Add(x, y, "", "");
         }
     }
 }

@@ -46,8 +46,7 @@ namespace MireVo
 
         public Recordset SearchByDistance(Point center, double distance, SearchMethod searchMethod)
         {
-            string tmpObj6 = "";
-            return SearchByDistance(center, distance, searchMethod, tmpObj6, false);
+            return SearchByDistance(center, distance, searchMethod, "", false);
         }
     
         public Recordset SearchByDistance(Point center, double distance, String expr)
@@ -60,8 +59,7 @@ namespace MireVo
         /// </summary>
         public Recordset SearchByDistance(Point center, double distance)
         {
-            string tmpObj10 = "";
-            return SearchByDistance(center, distance, SearchMethod.Intersect, tmpObj10, false);
+            return SearchByDistance(center, distance, SearchMethod.Intersect, "", false);
         }
         
         /// <summary>
@@ -75,8 +73,7 @@ namespace MireVo
 
         public Recordset SearchNearest(Point center, double distance)
         {
-            string tmpObj13 = "";
-            return SearchByDistance(center, distance, SearchMethod.Intersect, tmpObj13, true);
+            return SearchByDistance(center, distance, SearchMethod.Intersect, "", true);
         }
 
 

@@ -10,8 +10,8 @@ namespace MireVo
         public Layer AddPointDataLayer(DataTable dataTable, string xField, string yField)
         {
             DataTableLayer dbLayer = NewDataTableLayer(dataTable, SpatialDataFormat.WKB);
-            int x = dbLayer.CheckSpatialDataField(dataTable, xField), y = dbLayer.CheckSpatialDataField(dataTable, yField);
-            dbLayer.SetHeaderColumns(dataTable, x, y, -1, EShapeFieldType.XY);
+            int xIndex = dbLayer.CheckSpatialDataField(dataTable, xField), yIndex = dbLayer.CheckSpatialDataField(dataTable, yField);
+            dbLayer.SetHeaderColumns(dataTable, xIndex, yIndex, -1, EShapeFieldType.XY);
             return AddLayer(dbLayer, null);
         }
 

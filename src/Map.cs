@@ -68,8 +68,7 @@ namespace MireVo
 
         public Layer AddLayer(Object layerSource)
         {
-            // The cast picks the overload whose second argument is a string and passes null.
-            return AddLayer(layerSource, (string)null);
+            return AddLayer(layerSource, null);
         }
         public int FromMapDistance(double distance)
         {
@@ -162,9 +161,9 @@ namespace MireVo
             }
         }
 
-        internal void DrawMapHdc(IntPtr hds, [MarshalAs(UnmanagedType.U1)] bool repaint)
+        internal void DrawMapHdc(IntPtr hdc, [MarshalAs(UnmanagedType.U1)] bool repaint)
         {
-            DrawMapHdc(hds, 0, 0, repaint);
+            DrawMapHdc(hdc, 0, 0, repaint);
         }
 
         /// <summary>
@@ -174,24 +173,21 @@ namespace MireVo
         /// </summary>
         internal double ScaleBarRound(double value)
         {
-            int i, t;
+            int i, steps;
             double res = value;
             double unit;
             int length;
-            double value2;
-            value2 = Math.Floor(value);
-            length = Convert.ToString(value2).Length;
+            length = Convert.ToString(Math.Floor(value)).Length;
             if (length > 3)
-                t = 2;
+                steps = 2;
             else if (length == 1)
                 return Math.Floor(value);
             else
-                t = 1; 
+                steps = 1; 
 
-            for(i = 0; i < t; i++)
+            for(i = 0; i < steps; i++)
             {
-                int j = i + 1;
-                unit = Math.Pow(10, j);
+                unit = Math.Pow(10, i + 1);
                 res = Math.Floor(res / unit) * unit;
             }            
             return res;

@@ -171,8 +171,8 @@ namespace MireVo
 					case ShpNull:
 						break;
 					case ShpPoint:
-					case 11:
-					case 21:
+					case (int)NetTopologySuite.IO.Esri.ShapeType.PointZM:
+					case (int)NetTopologySuite.IO.Esri.ShapeType.PointM:
 						{
 							m_shapeType = ShapeType.Point;
 							Points part = new Points(ShapeType.Point);
@@ -181,8 +181,8 @@ namespace MireVo
 						}
 						break;
 					case ShpMultiPoint:
-					case 18:
-					case 28:
+					case (int)NetTopologySuite.IO.Esri.ShapeType.MultiPointZM:
+					case (int)NetTopologySuite.IO.Esri.ShapeType.MultiPointM:
 						{
 							m_shapeType = ShapeType.MultiPoint;
 							br.ReadBytes(32);
@@ -194,11 +194,11 @@ namespace MireVo
 						}
 						break;
 					case ShpPolyLine:
-					case 13:
-					case 23:
+					case (int)NetTopologySuite.IO.Esri.ShapeType.PolyLineZM:
+					case (int)NetTopologySuite.IO.Esri.ShapeType.PolyLineM:
 					case ShpPolygon:
-					case 15:
-					case 25:
+					case (int)NetTopologySuite.IO.Esri.ShapeType.PolygonZM:
+					case (int)NetTopologySuite.IO.Esri.ShapeType.PolygonM:
 						{
 							m_shapeType = (type % 10 == 3) ? ShapeType.Line : ShapeType.Polygon;
 							br.ReadBytes(32);

@@ -29,11 +29,7 @@ namespace MireVo
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
-            if (disposing)
-            {
-                // release managed resource.
-            }
-            else
+            if (!disposing)
             {
                 // release unmanaged resource.
                 this.FreeIntObj();

@@ -60,7 +60,7 @@ namespace MireVo
             else if (!m_serviceUrl.EndsWith("?") && !m_serviceUrl.EndsWith("&"))
                 url.Append('&');
             url.AppendFormat(ci, "SERVICE=WMS&VERSION=1.1.1&REQUEST=GetMap&SRS=EPSG:{4}&BBOX={0:R},{1:R},{2:R},{3:R}",
-                extent.MinX, extent.MinY, extent.MaxX, extent.MaxY, coordSystem == null ? 4326 : (int)coordSystem.m_code);
+                extent.MinX, extent.MinY, extent.MaxX, extent.MaxY, coordSystem == null ? (int)CoordSystemCode.GCS_WGS84 : (int)coordSystem.m_code);
             url.AppendFormat(ci, "&WIDTH={0}&HEIGHT={1}&FORMAT=image/png&TRANSPARENT=TRUE", width, height);
             url.Append("&LAYERS=" + Uri.EscapeDataString(LayerNames) + "&STYLES=" + Uri.EscapeDataString(string.Join(",", m_styles)));
 

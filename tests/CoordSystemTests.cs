@@ -18,7 +18,7 @@ namespace MireVo.Tests
             Point mercator = new CoordSystem((CoordSystemCode)3857).FromWgs84(10, 50);
             Assert.Equal(1113194.91, mercator.X, 2);
             Assert.Equal(6446275.84, mercator.Y, 2);
-            Point utm = new CoordSystem((CoordSystemCode)32633).FromWgs84(new Point(16, 48));
+            Point utm = new CoordSystem(CoordSystemCode.PCS_WGS84UTM_33N).FromWgs84(new Point(16, 48));
             Assert.Equal(574595.11, utm.X, 2);
             Assert.Equal(5316784.01, utm.Y, 2);
         }
@@ -26,7 +26,7 @@ namespace MireVo.Tests
         [Fact]
         public void TransformRectangleFollowsTheSidesAndKeepsItWithoutSource()
         {
-            CoordSystem utm = new CoordSystem((CoordSystemCode)32633);
+            CoordSystem utm = new CoordSystem(CoordSystemCode.PCS_WGS84UTM_33N);
             Rectangle rect = new Rectangle(10, 50, 20, 40);
             Assert.Same(rect, utm.TransformRectangle(null, rect));
             // the parallel 40N bulges south at the zone's central meridian, 15E, between the corners
@@ -41,7 +41,7 @@ namespace MireVo.Tests
             MireVo.Windows.Map map = new MireVo.Windows.Map();
             map.Size = new System.Drawing.Size(200, 200);
             Layer layer = map.AddLayer(DataFile("polygons.shp"));
-            Assert.Equal((CoordSystemCode)4326, layer.m_coordSystem.m_code);
+            Assert.Equal(CoordSystemCode.GCS_WGS84, layer.m_coordSystem.m_code);
             int scaleChanges = 0;
             map.MapScaleChanged += (s, e) => scaleChanges++;
             map.CoordinateSystem = new CoordSystem((CoordSystemCode)3857);

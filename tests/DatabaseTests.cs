@@ -45,7 +45,7 @@ namespace MireVo.Tests
             Assert.Equal(new[] { "West", "East", "North" }, Names(layer));
             Assert.Equal(new[] { "name", "code" }, layer.m_table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.Equal(2, layer.m_shapes[2].m_parts.Count);
-            Assert.Equal((CoordSystemCode)4326, layer.m_coordSystem.m_code);
+            Assert.Equal(CoordSystemCode.GCS_WGS84, layer.m_coordSystem.m_code);
             Assert.NotSame(CoordSystem.WGS1984, layer.m_coordSystem);
             Assert.True(Drawn(map, layer, 5, 5));
             Assert.False(Drawn(map, layer, 15, 30));
