@@ -32,7 +32,6 @@ namespace MireVo
         public override bool IsReadOnly
         {
             // Columns never accept edits, so SetValue and ResetValue do nothing.
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 return true;
@@ -45,7 +44,6 @@ namespace MireVo
             System.Object value) 
         {
         }
-        [return: MarshalAs(UnmanagedType.U1)]
         public override bool CanResetValue(
             System.Object component) 
         {
@@ -55,7 +53,6 @@ namespace MireVo
             System.Object component) 
         {
         }
-        [return: MarshalAs(UnmanagedType.U1)]
         public override bool ShouldSerializeValue(
             System.Object component) 
         {
@@ -145,7 +142,6 @@ namespace MireVo
             }
 
         }
-        [return: MarshalAs(UnmanagedType.U1)]
         public override bool MoveNext() 
         {
             // The first call after a successful Reset consumes the flag and stays on the first

@@ -29,7 +29,7 @@ namespace MireVo
         }
 
         [Obsolete("This method has been deprecated, use the SearchNearest method instead.")]
-        internal Recordset SearchByDistance(Point center, double distance, String expr, [MarshalAs(UnmanagedType.U1)] bool sort)
+        internal Recordset SearchByDistance(Point center, double distance, String expr, bool sort)
         {
             // This overload maps to an Intersect search and keeps the caller's sort flag.
             return SearchByDistance(center, distance, SearchMethod.Intersect, expr, sort);

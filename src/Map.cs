@@ -146,7 +146,6 @@ namespace MireVo
 
         internal bool ScaleBarCreated
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 return m_scaleBar != null;
@@ -154,14 +153,13 @@ namespace MireVo
         }
         internal bool MapShapesCreated
         {
-            [return: MarshalAs(UnmanagedType.U1)]
             get
             {
                 return m_mapShapes != null;
             }
         }
 
-        internal void DrawMapHdc(IntPtr hdc, [MarshalAs(UnmanagedType.U1)] bool repaint)
+        internal void DrawMapHdc(IntPtr hdc, bool repaint)
         {
             DrawMapHdc(hdc, 0, 0, repaint);
         }

@@ -20,13 +20,11 @@ namespace MireVo
         {
         }
         
-        [return: MarshalAs(UnmanagedType.U1)]
         public bool Open(System.String shapeFile)
         {
             // The second argument defaults to an empty string.
             return Open(shapeFile, "");
         }
-        [return: MarshalAs(UnmanagedType.U1)]
         public bool OpenEncrypted(System.String shapeFile, System.String password)
         {
             // The middle argument defaults to an empty string, and the password is passed last.

@@ -62,11 +62,9 @@ namespace MireVo {
         }
 
         public bool Visible {
-            [return: MarshalAs(UnmanagedType.U1)]
             get {
                 return m_isVisible;
             }
-            [param: MarshalAs(UnmanagedType.U1)]
             set {
                 m_isVisible = value;
             }

@@ -237,7 +237,6 @@ namespace MireVo
 
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
     [System.ComponentModel.Browsable(false)]
-    [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool MoveNext()
         {
 	        m_nIndex = m_nIndex + 1;
@@ -310,7 +309,6 @@ namespace MireVo
 
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
     [System.ComponentModel.Browsable(false)]
-    [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool MoveNext()
         {
 	        m_nIndex = m_nIndex + 1;

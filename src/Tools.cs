@@ -22,7 +22,6 @@ namespace MireVo
         {
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
         public bool BuildIndex(String filename)
         {
             // When only a file name is given, 8 is passed as the second argument.

@@ -54,7 +54,6 @@ namespace MireVo.Data
             this.Update(dt);
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
         internal override bool Update(DataTable dt)
         {
 	        // delete pending records

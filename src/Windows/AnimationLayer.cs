@@ -194,7 +194,6 @@ namespace MireVo.Windows
 
         [Browsable(false)]
         [EditorBrowsable(EditorBrowsableState.Never)]
-        [return: MarshalAs(UnmanagedType.I1)]
 		public virtual bool MoveNext()
 		{
 			++m_nIndex;

@@ -311,7 +311,6 @@ namespace MireVo.Windows
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         [Browsable(false)]
-        [return: MarshalAs(UnmanagedType.I1)]
         public virtual bool MoveNext()
         {
             ++m_index;
@@ -441,7 +440,7 @@ namespace MireVo.Windows
             }
         }
 
-        protected override void Dispose([MarshalAs(UnmanagedType.I1)] bool disposing)
+        protected override void Dispose(bool disposing)
         {
             if (disposing)
             {

@@ -1594,9 +1594,6 @@ namespace    MireVo.Windows
         /// <param name="keyData">
         /// The key of the keyboard.
         /// </param>
-        [
-        return: MarshalAs(UnmanagedType.U1)
-        ]
         protected override bool IsInputKey(System.Windows.Forms.Keys keyData)
         {
             // Escape is handled here, not in a KeyDown override, because the control may not
@@ -1680,7 +1677,7 @@ namespace    MireVo.Windows
         /// <b>true</b> to release both managed and unmanaged resources.
         /// <b>false</b> to release only unmanaged resources.
         /// </param>
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing)
+        protected override void Dispose(bool disposing)
         {
             // Releases the underlying map, the buffer map and both timers.
             if(disposing)
@@ -1744,7 +1741,6 @@ namespace    MireVo.Windows
 
         private bool IsDesignMode
         {
-            [ return: MarshalAs(UnmanagedType.U1)]
             get { return this.DesignMode; }
         }
 
@@ -1762,9 +1758,6 @@ namespace    MireVo.Windows
         /// layer into m_mapBuffer, then the buffer onto g. Returns false when any step throws, so
         /// OnPaint can fall back to the base painting.
         /// </summary>
-        [
-        return: MarshalAs(UnmanagedType.U1)
-        ]
         private bool DrawMap(System.Drawing.Graphics g)
         {
             DelayLoad() ;				
@@ -1897,7 +1890,7 @@ namespace    MireVo.Windows
         /// Every full layer redraw is gated on this flag. DrawMap clears it after each paint, so a
         /// plain Invalidate afterwards only recomposes from the buffered back map.
         /// </summary>
-        private void RepaintBackMap([MarshalAs(UnmanagedType.U1)]bool repaint)
+        private void RepaintBackMap(bool repaint)
         {
             m_bRepaintBackMap = repaint ;
         }
@@ -2183,11 +2176,9 @@ namespace    MireVo.Windows
 
         private bool IsDragging
         {
-            [ return: MarshalAs( UnmanagedType.U1) ]
             get { return m_isDragging; }
         }
 
-        [ return: MarshalAs( UnmanagedType.U1) ]
         private bool IsDragMoved()
         {
             // Movement of at most one pixel on both axes counts as a click, not a drag.
@@ -2334,9 +2325,6 @@ namespace    MireVo.Windows
             return pts;
         }
 
-        [
-        return: MarshalAs(UnmanagedType.U1)
-        ]
         private bool IsRectMoved()
         {            
             // Only the width is tested: a rectangle counts as drawn once it is more than one pixel
@@ -2420,7 +2408,6 @@ namespace    MireVo.Windows
 
         private bool IsPanning
         {           
-            [return: MarshalAs(UnmanagedType.U1)]
             get { return IsDragging && this.MapTool == MapTool.Pan; }
         }
 
@@ -2497,7 +2484,7 @@ namespace    MireVo.Windows
         /// position as a provisional vertex before the closing point. m_toolPoints must hold at
         /// least one point.
         /// </summary>
-        private Polygon  GetPolygonShape([MarshalAs(UnmanagedType.U1)]bool addDragEnd)
+        private Polygon  GetPolygonShape(bool addDragEnd)
         {            
             Points pts = new Points(ShapeType.Polygon);
 
@@ -2552,7 +2539,7 @@ namespace    MireVo.Windows
                 OnPolylineToolFinished(new PolylineToolEventArgs(GetPolylineShape(false)));
         }
 
-        private Polyline  GetPolylineShape([MarshalAs(UnmanagedType.U1)]bool addDragEnd)
+        private Polyline  GetPolylineShape(bool addDragEnd)
         {
             Points pts = new Points(ShapeType.Line);
 
@@ -2591,7 +2578,7 @@ namespace    MireVo.Windows
                 OnDistanceToolFinished(new DistanceToolEventArgs(GetDistanceShape(true)));
         }	
 
-        private Points  GetDistanceShape([MarshalAs(UnmanagedType.U1)]bool addDragEnd)
+        private Points  GetDistanceShape(bool addDragEnd)
         {
             Points pts = new Points(ShapeType.Line);
 
@@ -2613,9 +2600,6 @@ namespace    MireVo.Windows
 
         private bool AnimationLayerCreated
         {
-            [
-            return: MarshalAs(UnmanagedType.U1)
-            ]
             get
             {
                 if (m_AnimationLayer == null)
