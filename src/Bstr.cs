@@ -8,18 +8,18 @@ internal class Bstr : IDisposable
     {
         // The field is set to zero first, so it stays zero if the conversion throws.
         this.m_bstr = IntPtr.Zero;
-        this.m_bstr = Module1.ConvertToBSTR(value);
+        this.m_bstr = NativeMethods.ConvertToBSTR(value);
     }
 
     private void ReleaseOnDispose()
     {
-        Module1.FreeBSTR(this.m_bstr);
+        NativeMethods.FreeBSTR(this.m_bstr);
         this.m_bstr = IntPtr.Zero;
     }
 
     private void ReleaseOnFinalize()
     {
-        Module1.FreeBSTR(this.m_bstr);
+        NativeMethods.FreeBSTR(this.m_bstr);
         this.m_bstr = IntPtr.Zero;
     }
 
@@ -31,14 +31,14 @@ internal class Bstr : IDisposable
 
     public unsafe char* bstr()
     {
-        return Module1.ToBSTR(this.m_bstr);
+        return NativeMethods.ToBSTR(this.m_bstr);
     }
 
     protected virtual void Dispose(bool disposing)
     {
         if (disposing)
         {
-            Module1.FreeBSTR(this.m_bstr);
+            NativeMethods.FreeBSTR(this.m_bstr);
             this.m_bstr = IntPtr.Zero;
         }
         else

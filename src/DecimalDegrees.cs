@@ -15,7 +15,7 @@ namespace MireVo
                 // The text is copied into unmanaged ANSI memory for the native parser and freed
                 // right after the call.
                 IntPtr ansiText = Marshal.StringToHGlobalAnsi(DMS);
-                result = Module1.LatLongToDouble((sbyte *)ansiText.ToPointer());
+                result = NativeMethods.LatLongToDouble((sbyte *)ansiText.ToPointer());
                 Marshal.FreeHGlobal(ansiText);
                 return result;
             }

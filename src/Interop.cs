@@ -1,5 +1,5 @@
 // The native engine's interface types and interop structs. No native library exists: these are
-// declared only so that the pointer fields, constructors and Module1 compile. Each class keeps its
+// declared only so that the pointer fields, constructors and NativeMethods compile. Each class keeps its
 // state in managed fields of its own partial class, and its m_pIntObj stays null.
 using System.Runtime.InteropServices;
 
@@ -46,7 +46,7 @@ internal struct tagVARIANT
 	public System.IntPtr data2;
 }
 
-/// <summary>A slot that holds a GCHandle of a DataTable (Module1.GetDataTable, FreeDataTable).</summary>
+/// <summary>A slot that holds a GCHandle of a DataTable (NativeMethods.GetDataTable, FreeDataTable).</summary>
 [StructLayout(LayoutKind.Sequential)]
 internal struct DataTableHandle
 {

@@ -70,7 +70,7 @@ namespace MireVo
             int spatialIndex;
             DataTable dt = m_dbLayer.Select(env == null ? null : &ext, null, &spatialIndex);
             DataTableAdapter* columns = m_dbLayer.m_pColumns;
-            DataTable header = Module1.GetDataTable(&columns->table);
+            DataTable header = NativeMethods.GetDataTable(&columns->table);
             if (columns->spatialIndex >= 0)
                 spatialIndex = columns->spatialIndex;
             List<string> names = new List<string>();

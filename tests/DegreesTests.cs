@@ -21,7 +21,7 @@ namespace MireVo.Tests
         public unsafe void DegreeSignAsAnsiByteIsASeparator()
         {
             fixed (byte* text = new byte[] { (byte)'1', (byte)'2', 0xB0, (byte)'3', (byte)'0', (byte)'E', 0 })
-                Assert.Equal(12.5, Module1._LatLongToDouble((sbyte*)text), 9);
+                Assert.Equal(12.5, NativeMethods._LatLongToDouble((sbyte*)text), 9);
         }
 
         [Fact]

@@ -51,7 +51,7 @@ namespace MireVo.Data
 
         internal unsafe void FreeColumns()
         {
-            Module1.DeleteDataTableAdapter(m_pColumns);
+            NativeMethods.DeleteDataTableAdapter(m_pColumns);
             m_pColumns = null;
         }
 
@@ -61,7 +61,7 @@ namespace MireVo.Data
         /// </summary>
         internal virtual unsafe DataTable NewRecord(int* spatialFieldIndex)
         {
-            DataTable header = Module1.GetDataTable(&m_pColumns->table);
+            DataTable header = NativeMethods.GetDataTable(&m_pColumns->table);
             DataTable dt = new DataTable("newrecord");
             *spatialFieldIndex = m_pColumns->type == EShapeFieldType.XY ? -1 : 0;
             if (*spatialFieldIndex == 0)

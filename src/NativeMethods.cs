@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-internal partial class Module1
+internal partial class NativeMethods
 {
 	public static unsafe void FreeBlock(void* block)
 	{
