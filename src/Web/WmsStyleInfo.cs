@@ -103,12 +103,6 @@ class Elem
 		this.node = xml.DocumentElement;
 	}
 
-	public Elem(Elem elem)
-	{
-		this.nsmgr = elem.nsmgr;
-		this.node = elem.node;
-	}
-
 	public Elem()
 	{
 		this.nsmgr = null;
